@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using PlcConfigurationTool.Helpers;
-using static PlcConfigurationTool.DRADEDOR8121.DetailConfigurationControl;
 
 namespace PlcConfigurationTool.DRADEDOR8121;
 

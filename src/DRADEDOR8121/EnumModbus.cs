@@ -256,6 +256,21 @@ namespace PlcConfigurationTool.DRADEDOR8121
         }
 
         /// <summary>
+        /// Modbus工作模式
+        /// </summary>
+        public enum EnumModbusMode : byte
+        {
+            [Description("ModbusRTU主站")]
+            ModbusRTUMaster = 0x00,
+            [Description("ModbusRTU从站")]
+            ModbusRTUSlave = 0x01,
+            [Description("ModbusTCP主站")]
+            ModbusTCPMaster = 0x02,
+            [Description("ModbusTCP从站")]
+            ModbusTCPSlave = 0x03
+        }
+
+        /// <summary>
         /// CAN总线状态
         /// </summary>
         public enum EnumBusStatus : byte

@@ -100,7 +100,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
         /// 0x7A----MODBUS从站参数设定,      设置MODBUS 485参数
         /// </summary>
         /// <returns>6 13</returns>
-        public static byte[] BuildModbusTcpCommand(OperationType operation, ModbusTcpSlaveConfig config)
+        public static byte[] BuildModbusTcpCommand(OperationType operation, ModbusTcpSlaveConfig config = null)
         {
             // A null config gives an empty data part, as used for reads.
             byte[] configData = config?.ToBytes();
@@ -110,14 +110,14 @@ namespace PlcConfigurationTool.DRADEDOR8121
         }
 
 
-        public static byte[] BuildModbusRtuCommand(OperationType operation, ModbusRtuSlaveConfig config)
+        public static byte[] BuildModbusRtuCommand(OperationType operation, ModbusRtuSlaveConfig config = null)
         {
             byte[] configData = config?.ToBytes();
             return BuildCommandPacket(EnumCmd.Modbus, operation, 0,2, null, configData);
         }
 
 
-        public static byte[] BuildModbusAddressCommand(OperationType operation, ModbusAddressConfig config)
+        public static byte[] BuildModbusAddressCommand(OperationType operation, ModbusAddressConfig config = null)
         {
             byte[] configData = config?.ToBytes();
             return BuildCommandPacket(EnumCmd.Modbus, operation, 0, 3, null, configData);
@@ -127,7 +127,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
         /// 0x70----CAN控制器配置,           对CANA或CANB配置，CAN控制器配置（向CANA或者CANB中写入的数据）
         /// </summary>
         /// <returns>9 7F</returns>
-        public static byte[] BuildCanPortCommand(OperationType operation, int channel, CanPortConfig config)
+        public static byte[] BuildCanPortCommand(OperationType operation, int channel, CanPortConfig config = null)
         {
             byte[] configData = config?.ToBytes();
             // CAN port commands carry no sub-functions, so the command is 3 bytes and a full port

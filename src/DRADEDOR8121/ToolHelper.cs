@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using static PlcConfigurationTool.Helpers.DgvCellUpdateRuleHandler;
+using static PlcConfigurationTool.DRADEDOR8121.DgvCellUpdateRuleHandler;
 
 namespace PlcConfigurationTool.DRADEDOR8121
 {

@@ -10,7 +10,7 @@ using System.Timers;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Xml.Schema;
-using static PlcConfigurationTool.EnumModbus;
+using static PlcConfigurationTool.DRADEDOR8121.EnumModbus;
 
 namespace PlcConfigurationTool.DRADEDOR8121
 {

@@ -1,9 +1,4 @@
-using ExtensionMethods;
-using Modbus.GDeviceAPI;
-using PlcConfigurationTool.Extensions;
 using PlcConfigurationTool.Helpers;
-using PlcConfigurationTool.Models;
-using PlcConfigurationTool.Services.ImportExport;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -883,11 +883,11 @@ namespace PlcConfigurationTool.Helpers
             // The renderer receives colours captured now. A later theme change needs this method
             // called again.
             toolStrip.Renderer = new DarkToolStripRenderer(
-                backColor:深色背景, 
-                dropDownBackColor:深色背景, 
-                selectedBackColor: 选中背景,
-                pressedBackColor:深色背景,
-                foreColor:正常字);
+                menuBg:深色背景, 
+                itemBg:深色背景, 
+                highlight: 选中背景,
+                border:深色背景,
+                textColor:正常字);
 
         }
 

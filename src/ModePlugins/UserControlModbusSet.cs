@@ -1,5 +1,7 @@
 using System;
+using PlcConfigurationTool.DRADEDOR8121;
 using System.Windows.Forms;
+using static PlcConfigurationTool.DRADEDOR8121.EnumModbus;
 
 namespace PlcConfigurationTool.ModePlugins
 {
@@ -7,6 +9,7 @@ namespace PlcConfigurationTool.ModePlugins
     {
         private ModbusSet _modbusSetting;
         private bool _updating = false;
+        private ModbusConfig _modbusConfig;
 
         public ModbusSet ModbusSetting
         {
@@ -16,6 +19,19 @@ namespace PlcConfigurationTool.ModePlugins
                 // Later edits go into the object assigned here, and the UI is refreshed from it at
                 // once.
                 _modbusSetting = value;
+                SyncSettingsToUI();
+            }
+        }
+
+        /// <summary>
+        /// DRADEDOR8121的Modbus配置：赋值后页面显示它，页面修改写回它
+        /// </summary>
+        public ModbusConfig ModbusConfig
+        {
+            get => _modbusConfig;
+            set
+            {
+                _modbusConfig = value;
                 SyncSettingsToUI();
             }
         }
@@ -54,18 +70,19 @@ namespace PlcConfigurationTool.ModePlugins
         }
 
         // 将设置同步显示到界面
-        private void SyncSettingsToUI()
+        public void SyncSettingsToUI()
         {
             // Setting SelectedIndex, Text or Value below fires the change handlers. This flag
             // makes them return early, so the sync never writes back into the settings.
             _updating = true; // 加锁：阻止事件误触发
+            if (_modbusConfig != null) ReadFromModbusConfig();
 
             // 下拉框赋值
             CbxModbusMode.SelectedIndex = (int)_modbusSetting.ModbusMode;
             // This is called directly because the mode handler returns early while _updating is
             // set. Without it, the visible rows would not follow the loaded mode.
             UpdateLayoutByMode((int)_modbusSetting.ModbusMode);
-            CbxSerialBaudRate.SelectedIndex = (int)_modbusSetting.BaudRate;
+            CbxSerialBaudRate.SelectedIndex = CbxSerialBaudRate.Items.IndexOf(_modbusSetting.BaudRate.ToString());
             CbxStopBit.SelectedIndex = (int)_modbusSetting.StopBit;
             CbxCheckBit.SelectedIndex = (int)_modbusSetting.ParityBit;
             // The data-bit list holds only "8", so index 0 is the only choice and no handler
@@ -109,6 +126,7 @@ namespace PlcConfigurationTool.ModePlugins
         {
             if (_updating) return;
             _modbusSetting.SlaveIP = ((TextBox)sender).Text;
+            WriteToModbusConfig();
         }
 
         private void NudSlaveID_ValueChanged(object sender, EventArgs e)
@@ -117,12 +135,14 @@ namespace PlcConfigurationTool.ModePlugins
             // The control's 1 to 255 range keeps the decimal-to-uint cast in range, as the 1 to
             // 65535 range does for the port controls.
             _modbusSetting.SlaveID = (uint)(((NumericUpDown)sender).Value);
+            WriteToModbusConfig();
         }
 
         private void NudSlavePort_ValueChanged(object sender, EventArgs e)
         {
             if (_updating) return;
             _modbusSetting.PortNumber = (uint)(((NumericUpDown)sender).Value);
+            WriteToModbusConfig();
         }
 
         private void NudSlaveNo_ValueChanged(object sender, EventArgs e)
@@ -137,6 +157,7 @@ namespace PlcConfigurationTool.ModePlugins
             if (_updating) return;
             int modeIndex = ((ComboBox)sender).SelectedIndex;
             _modbusSetting.ModbusMode = (EnumModbusMode)modeIndex;
+            WriteToModbusConfig();
             UpdateLayoutByMode(modeIndex);
         }
 
@@ -146,24 +167,53 @@ namespace PlcConfigurationTool.ModePlugins
             // BaudRate takes the displayed item parsed as a number, not its index. Text that is
             // not a plain unsigned integer makes uint.Parse throw.
             _modbusSetting.BaudRate = uint.Parse(((ComboBox)sender).Text);
+            WriteToModbusConfig();
         }
 
         private void CbxStopBit_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (_updating) return;
             _modbusSetting.StopBit = (EnumStopBit)((ComboBox)sender).SelectedIndex;
+            WriteToModbusConfig();
         }
 
         private void CbxCheckBit_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (_updating) return;
             _modbusSetting.ParityBit = (EnumParityBit)((ComboBox)sender).SelectedIndex;
+            WriteToModbusConfig();
         }
 
         private void CbxModbusTer_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (_updating) return;
             _modbusSetting.TerminationResistor = (byte)((ComboBox)sender).SelectedIndex;
+        }
+
+        // Modbus配置 → 页面：TCP从站使能时为TCP从站模式，否则为RTU从站模式
+        private void ReadFromModbusConfig()
+        {
+            _modbusSetting.ModbusMode = _modbusConfig.TcpSlaveConfig.Enable != 0 ? EnumModbusMode.ModbusTCPSlave : EnumModbusMode.ModbusRTUSlave;
+            _modbusSetting.BaudRate = _modbusConfig.RtuSlaveConfig.Baudrate;
+            _modbusSetting.ParityBit = (EnumParityBit)_modbusConfig.RtuSlaveConfig.Parity;
+            _modbusSetting.StopBit = _modbusConfig.RtuSlaveConfig.StopBit == 2 ? EnumStopBit.TwoStopBits : EnumStopBit.OneStopBit;
+            _modbusSetting.SlaveID = _modbusConfig.RtuSlaveConfig.ModbusId;
+            _modbusSetting.PortNumber = _modbusConfig.TcpSlaveConfig.Port;
+            _modbusSetting.SlaveIP = _modbusConfig.TcpSlaveConfig.IPString;
+        }
+
+        // 页面 → Modbus配置：只使能所选模式的参数块
+        private void WriteToModbusConfig()
+        {
+            if (_modbusConfig == null) return;
+            _modbusConfig.TcpSlaveConfig.Enable = _modbusSetting.ModbusMode == EnumModbusMode.ModbusTCPSlave ? 1u : 0u;
+            _modbusConfig.RtuSlaveConfig.Enable = _modbusSetting.ModbusMode == EnumModbusMode.ModbusRTUSlave ? 1u : 0u;
+            _modbusConfig.RtuSlaveConfig.Baudrate = _modbusSetting.BaudRate;
+            _modbusConfig.RtuSlaveConfig.Parity = (byte)_modbusSetting.ParityBit;
+            _modbusConfig.RtuSlaveConfig.StopBit = (byte)(_modbusSetting.StopBit == EnumStopBit.TwoStopBits ? 2 : 1);
+            _modbusConfig.RtuSlaveConfig.ModbusId = (byte)_modbusSetting.SlaveID;
+            _modbusConfig.TcpSlaveConfig.Port = (ushort)_modbusSetting.PortNumber;
+            _modbusConfig.TcpSlaveConfig.IPString = _modbusSetting.SlaveIP;
         }
 
         // 界面自适应隐藏/显示
