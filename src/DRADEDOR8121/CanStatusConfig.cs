@@ -7,7 +7,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
 {
     /// <summary>
     /// Channel counters and status as read from the device, plus readable text for the status word.
-    /// The wire image is 24 bytes, all fields little-endian.
+    /// The wire image is 28 bytes, all fields little-endian.
     /// </summary>
     public class CanStatusConfig
     {
@@ -127,11 +127,11 @@ namespace PlcConfigurationTool.DRADEDOR8121
 
         /// <summary>
         /// The write order is the device layout: four uint, two ushort, then two uint. 4*4 + 2*2 +
-        /// 2*4 = 24 bytes.
+        /// 2*4 = 28 bytes.
         /// </summary>
         public byte[] ToBytes()
         {
-            byte[] data = new byte[24];
+            byte[] data = new byte[28];
             int index = 0;
 
             Tools.WriteUInt32(ReceiveCounter, data, ref index, EnumByteOrder.LitEndian);
@@ -147,7 +147,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
         }
 
         /// <summary>
-        /// This returns false if data is too short for the 24-byte layout. Fields read before the
+        /// This returns false if data is too short for the 28-byte layout. Fields read before the
         /// failure keep their new values, so the object can be partly updated.
         /// </summary>
         public bool SetValue(byte[] data)
