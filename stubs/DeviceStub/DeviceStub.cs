@@ -1,0 +1,187 @@
+// Stand-in for the gateway device (not the real firmware): a small TCP server on 127.0.0.1 that keeps
+// what it is sent and answers the configuration tool's packets from that state, so the windows can be
+// run and tested where no device is present.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace DeviceStub
+{
+    public class Device
+    {
+        private readonly object _lock = new object();
+        private TcpListener _listener;
+        private Dictionary<string, byte[]> _blocks;
+        private readonly Dictionary<int, uint> _statusQueries = new Dictionary<int, uint>();
+
+        /// <summary>
+        /// 应答失败（末字节不是0x0A）的控制命令：1保存 2恢复默认 3停止 4启动，0为无
+        /// </summary>
+        public int RefusedControl { get; set; }
+
+        public Device()
+        {
+            RestoreDefaults();
+        }
+
+        /// <summary>
+        /// 在127.0.0.1上监听，一次服务一个客户端；返回实际端口
+        /// </summary>
+        public int Start(int port)
+        {
+            _listener = new TcpListener(IPAddress.Loopback, port);
+            _listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            _listener.Start();
+            new Thread(AcceptLoop) { IsBackground = true }.Start();
+            return ((IPEndPoint)_listener.LocalEndpoint).Port;
+        }
+
+        public void Stop() => _listener?.Stop();
+
+        private void AcceptLoop()
+        {
+            try
+            {
+                while (true)
+                {
+                    using (TcpClient client = _listener.AcceptTcpClient())
+                    {
+                        Serve(client.GetStream());
+                    }
+                }
+            }
+            catch (Exception ex) when (ex is SocketException || ex is ObjectDisposedException || ex is InvalidOperationException)
+            {
+            }
+        }
+
+        // 每个请求以总长度字节开头
+        private void Serve(Stream stream)
+        {
+            try
+            {
+                int length;
+                while ((length = stream.ReadByte()) > 0)
+                {
+                    byte[] request = new byte[length];
+                    request[0] = (byte)length;
+                    for (int read = 1; read < length;)
+                    {
+                        int n = stream.Read(request, read, length - read);
+                        if (n == 0) return;
+                        read += n;
+                    }
+                    Console.WriteLine("Rx " + BitConverter.ToString(request));
+                    byte[] reply = Handle(request);
+                    if (reply == null) continue;
+                    Console.WriteLine("Tx " + BitConverter.ToString(reply));
+                    stream.Write(reply, 0, reply.Length);
+                }
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// 处理一个请求，返回应答（无应答时为null）
+        /// </summary>
+        public byte[] Handle(byte[] request)
+        {
+            lock (_lock)
+            {
+                string name = Encoding.ASCII.GetString(request, 2, request[1]);
+                return name == "MODBUSCAN" ? HandleModbusCan(request) : null;
+            }
+        }
+
+        #region DRADEDOR-GT-8121
+        // 请求: [长度][9]["MODBUSCAN"][命令][AS][通道][子功能1?][子功能2?][数据]
+        // 应答: 请求的头部（状态查询不带子功能）+ [0x0A][0][数据长度(2)] + 数据；写入和控制命令只回头部 + 0x0A
+        private byte[] HandleModbusCan(byte[] request)
+        {
+            int cmd = request[11], operation = request[12], channel = request[13];
+            int subCount = cmd == 1 || cmd == 3 || cmd == 4 || cmd == 7 ? 1 : (cmd == 5 || cmd == 6 ? 2 : 0);
+            byte[] head = request.Take(14 + subCount).ToArray();
+            byte[] data = request.Skip(14 + subCount).ToArray();
+            string key = string.Join(".", head.Skip(11).Where((b, i) => i != 1));
+
+            if (cmd == 8)
+            {
+                bool success = channel != RefusedControl;
+                if (success && channel == 2) RestoreDefaults();
+                return Reply(head, new byte[] { (byte)(success ? 0x0A : 0x1A) });
+            }
+            if (cmd == 7)
+            {
+                return Reply(head.Take(14).ToArray(), ReadReply(Status(channel)));
+            }
+            if (operation == 2)
+            {
+                _blocks[key] = data;
+                return Reply(head, new byte[] { 0x0A });
+            }
+            return Reply(head, ReadReply(_blocks.TryGetValue(key, out byte[] block) ? block : DefaultBlock(cmd)));
+        }
+
+        private static byte[] ReadReply(byte[] data) => new byte[] { 0x0A, 0, (byte)data.Length, (byte)(data.Length >> 8) }.Concat(data).ToArray();
+
+        private static byte[] Reply(byte[] head, byte[] body)
+        {
+            byte[] reply = head.Concat(body).ToArray();
+            reply[0] = (byte)reply.Length;
+            return reply;
+        }
+
+        // 状态：接收/发送计数器每次查询递增，总线状态为时钟开启、无错误
+        private byte[] Status(int channel)
+        {
+            _statusQueries.TryGetValue(channel, out uint count);
+            _statusQueries[channel] = ++count;
+            return Block(w =>
+            {
+                w.Write(count * 10); w.Write(count * 5); w.Write(0x00010000u); w.Write(0u);
+                w.Write((ushort)(count % 100)); w.Write((ushort)0); w.Write(0u); w.Write(0u);
+            });
+        }
+
+        // 设备缺省值（与配置类的字段缺省值一致）
+        private static byte[] DefaultBlock(int cmd)
+        {
+            switch (cmd)
+            {
+                case 3: return Block(w => { w.Write(0u); w.Write(new byte[] { 0, 0, 0, 8 }); w.Write(0u); w.Write(new byte[] { 1, 0 }); w.Write((ushort)1000); w.Write((ushort)100); w.Write(new byte[4]); });
+                case 4: return new byte[6];
+                case 5:
+                case 6: return Block(w => { w.Write((ushort)1); w.Write((ushort)0); w.Write(0u); w.Write(new byte[] { 1, 0, 3, 0, 0, 0, 1, 0 }); });
+                default: return new byte[22];
+            }
+        }
+
+        private void RestoreDefaults()
+        {
+            _blocks = new Dictionary<string, byte[]>
+            {
+                ["1.0.1"] = Block(w => { w.Write(0u); w.Write(new byte[] { 192, 168, 1, 30, 255, 255, 255, 0, 192, 168, 1, 1 }); w.Write((ushort)502); w.Write((ushort)2); }),
+                ["1.0.2"] = Block(w => { w.Write(0u); w.Write(115200u); w.Write(new byte[] { 0, 8, 1, 1 }); }),
+                ["1.0.3"] = Block(w => { for (int i = 0; i < 8; i++) w.Write((ushort)(i < 4 ? 100 : 0)); }),
+            };
+        }
+        #endregion
+
+        private static byte[] Block(Action<BinaryWriter> write)
+        {
+            using (var stream = new MemoryStream())
+            using (var writer = new BinaryWriter(stream))
+            {
+                write(writer);
+                return stream.ToArray();
+            }
+        }
+    }
+}
