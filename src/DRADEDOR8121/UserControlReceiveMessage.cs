@@ -217,6 +217,8 @@ namespace PlcConfigurationTool.DRADEDOR8121
         {
             DataGridView dataGridView = (DataGridView)sender;
             DataGridViewCell currentCell = dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex];
+            // Mono在写入单元格值之前触发CellValidated：先写入编辑后的值
+            if (currentCell.IsInEditMode) currentCell.Value = currentCell.EditedFormattedValue;
 
             //格式化当前值
             ValidationRule rule = null;
@@ -270,7 +272,6 @@ namespace PlcConfigurationTool.DRADEDOR8121
             // The flag is reset after every validation, so each edit must pass validation again
             // before it is written back.
             IsVerify = false;
-            dataGridView.EndEdit();
         }
 
         /// <summary>

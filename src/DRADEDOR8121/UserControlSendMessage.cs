@@ -193,6 +193,8 @@ namespace PlcConfigurationTool.DRADEDOR8121
         {
             DataGridView Grid = (DataGridView)sender;
             DataGridViewCell Cell = Grid.Rows[e.RowIndex].Cells[e.ColumnIndex];
+            // Mono在写入单元格值之前触发CellValidated：先写入编辑后的值
+            if (Cell.IsInEditMode) Cell.Value = Cell.EditedFormattedValue;
             ValidationRule rule = null;
             String gridName = Grid.Name;
             // The empty body is intended: TryGetValue already fills rule, and the Tag rule is used
@@ -240,7 +242,6 @@ namespace PlcConfigurationTool.DRADEDOR8121
             }
             IsVerify = false;
 
-            Grid.EndEdit();
         }
 
 
