@@ -185,7 +185,7 @@ namespace PlcConfigurationTool
 
         public static DataGridViewColumn CreateButtonColumn(string name, string headerText, string text, int width)
         {
-            return new DataGridViewButtonColumn { Name = name, HeaderText = headerText, Text = text, UseColumnTextForButtonValue = true, Width = width };
+            return new DataGridViewButtonColumn { Name = name, HeaderText = headerText, Text = UIHelper.TranslateToEnglish(text), UseColumnTextForButtonValue = true, Width = width };
         }
 
         public static void SetGridHeaderStyle(DataGridView dgv)

@@ -59,11 +59,11 @@ namespace PlcConfigurationTool.ConfigTemplates
             InitializeComponent();
             UIHelper.SetToolStripColor(TspMain);
             UIHelper.SetStatusStripColor(SspMain);
-            TsbReconnect.Click += (s, e) => RunJob(TsbReconnect.Text, Reconnect);
-            TsbUpload.Click += (s, e) => RunJob(TsbUpload.Text, UploadConfig);
-            TsbDownload.Click += (s, e) => RunJob(TsbDownload.Text, DownloadConfig);
-            TsbSave.Click += (s, e) => RunJob(TsbSave.Text, SaveConfig);
-            TsbRestore.Click += (s, e) => RunJob(TsbRestore.Text, RestoreDefault);
+            TsbReconnect.Click += (s, e) => RunJob("重新连接", Reconnect);
+            TsbUpload.Click += (s, e) => RunJob("上传配置", UploadConfig);
+            TsbDownload.Click += (s, e) => RunJob("下载配置", DownloadConfig);
+            TsbSave.Click += (s, e) => RunJob("保存配置", SaveConfig);
+            TsbRestore.Click += (s, e) => RunJob("恢复默认", RestoreDefault);
             TsbImport.Click += TsbImport_Click;
             TsbExport.Click += TsbExport_Click;
         }
@@ -116,7 +116,7 @@ namespace PlcConfigurationTool.ConfigTemplates
 
         private void ShowResult(string name, bool success)
         {
-            string text = name + UIHelper.GetTranslation(success ? "成功" : "失败");
+            string text = UIHelper.TranslateToEnglish(name + (success ? "成功" : "失败"));
             TslStatus.Text = text;
             AppendLog($"{DateTime.Now:HH:mm:ss.fff} {text}", success ? Color.Green : Color.Red);
             MessageBox.Show(this, text, UIHelper.GetTranslation("提示"), MessageBoxButtons.OK,
@@ -128,7 +128,7 @@ namespace PlcConfigurationTool.ConfigTemplates
             using (var dialog = new OpenFileDialog { Filter = "XML|*.xml" })
             {
                 if (dialog.ShowDialog(this) == DialogResult.OK)
-                    ShowResult(TsbImport.Text, ImportConfig(dialog.FileName));
+                    ShowResult("导入配置", ImportConfig(dialog.FileName));
             }
         }
 
@@ -137,7 +137,7 @@ namespace PlcConfigurationTool.ConfigTemplates
             using (var dialog = new SaveFileDialog { Filter = "XML|*.xml", DefaultExt = "xml" })
             {
                 if (dialog.ShowDialog(this) == DialogResult.OK)
-                    ShowResult(TsbExport.Text, ExportConfig(dialog.FileName));
+                    ShowResult("导出配置", ExportConfig(dialog.FileName));
             }
         }
         #endregion
@@ -157,7 +157,7 @@ namespace PlcConfigurationTool.ConfigTemplates
 
         protected void AddRxLog(byte[] data) => AppendLog($"{DateTime.Now:HH:mm:ss.fff} Rx: {ToHex(data)}", Color.DarkGreen);
 
-        protected void LogWarning(string message) => AppendLog($"{DateTime.Now:HH:mm:ss.fff} {UIHelper.GetTranslation("警告")}: {message}", Color.OrangeRed);
+        protected void LogWarning(string message) => AppendLog($"{DateTime.Now:HH:mm:ss.fff} {UIHelper.GetTranslation("警告")}: {UIHelper.TranslateToEnglish(message)}", Color.OrangeRed);
 
         private static string ToHex(byte[] data) => data == null ? "" : BitConverter.ToString(data).Replace("-", " ");
 

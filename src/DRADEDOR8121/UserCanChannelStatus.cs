@@ -1,4 +1,6 @@
+using PlcConfigurationTool.Helpers;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace PlcConfigurationTool.DRADEDOR8121
@@ -26,12 +28,12 @@ namespace PlcConfigurationTool.DRADEDOR8121
         public void SyncSettingsToUI()
         {
             object[] values = { Status.ReceiveCounter, Status.TransmitCounter, "0x" + Status.BusStatus.ToString("X8"), Status.ErrorCounters,
-                Status.BusRate, Status.FaultFramRate, Status.BusOffCounter, Status.TransmitFaultCounter, Status.GetBriefStatusDescription() };
+                Status.BusRate, Status.FaultFramRate, Status.BusOffCounter, Status.TransmitFaultCounter, UIHelper.TranslateToEnglish(Status.GetBriefStatusDescription()) };
             for (int i = 0; i < values.Length; i++)
             {
                 LabValues[i].Text = values[i].ToString();
             }
-            LabDescription.Text = Status.GetBusStatusDescription();
+            LabDescription.Text = string.Join("\n", Status.GetBusStatusDescription().Split('\n').Select(UIHelper.TranslateToEnglish));
         }
 
         #region 界面设计

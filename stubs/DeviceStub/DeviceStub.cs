@@ -35,7 +35,6 @@ namespace DeviceStub
         public int Start(int port)
         {
             _listener = new TcpListener(IPAddress.Loopback, port);
-            _listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             _listener.Start();
             new Thread(AcceptLoop) { IsBackground = true }.Start();
             return ((IPEndPoint)_listener.LocalEndpoint).Port;
