@@ -16,6 +16,8 @@ namespace PlcConfigurationTool
         private static readonly List<PlcModelInfo> Models = new List<PlcModelInfo>
         {
             new PlcModelInfo("DRADEDOR-GT-8121", typeof(DRADEDOR8121Config), 2, 40, EnumDeviceWorkMode.Dradedor_8121),
+            new PlcModelInfo("DRADEDOR232", typeof(DRADEDOR232Config), 2, 0, EnumDeviceWorkMode.GatewayMode),
+            new PlcModelInfo("DRADEDOR418", typeof(DRADEDOR418Config), 4, 0, EnumDeviceWorkMode.GatewayMode),
         };
 
         /// <summary>

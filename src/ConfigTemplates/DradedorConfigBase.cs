@@ -1,6 +1,8 @@
+using PlcConfigurationTool.Controls;
 using PlcConfigurationTool.Helpers;
 using PlcConfigurationTool.ModePlugins;
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -16,6 +18,16 @@ namespace PlcConfigurationTool.ConfigTemplates
         protected LeftAlignedTabControl LTabPanel;
         protected ToolStripProgressBar Pbr;
         protected Timer SysTime;
+
+        /// <summary>
+        /// 通道页面（未添加自己页面的型号窗体由基类按通道生成）
+        /// </summary>
+        protected List<UserControlCanChannel> CConfig = new List<UserControlCanChannel>();
+
+        /// <summary>
+        /// 网络信息面板（网关模式的通道页面旁）
+        /// </summary>
+        protected UserControlNetworkInfo NetWorkInfo = new UserControlNetworkInfo { Dock = DockStyle.Fill };
         private ToolStrip TspMain;
         private ToolStripButton TsbReconnect;
         private ToolStripButton TsbUpload;
@@ -66,13 +78,18 @@ namespace PlcConfigurationTool.ConfigTemplates
             TsbRestore.Click += (s, e) => RunJob("恢复默认", RestoreDefault);
             TsbImport.Click += TsbImport_Click;
             TsbExport.Click += TsbExport_Click;
+            NetWorkInfo.ReadIPClicked += () => RunJob("读取IP", ReadIP);
+            NetWorkInfo.SetIPClicked += info => RunJob("设置IP", () => SetIP(info));
         }
 
         protected override void OnLoad(EventArgs e)
         {
+            if (LTabPanel.TabCount == 0) AddChannelPages();
             // 标题页签（不可选）放在最前，型号窗体的页签从第1页开始
             LTabPanel.TabPages.Insert(LTabPanel.HeaderPosition, new TabPage());
             base.OnLoad(e);
+            UIHelper.SetFormColor(this);
+            UIHelper.TranslateControlToEnglish(this, false, true);
             if (LTabPanel.TabCount > 1) LTabPanel.SelectedIndex = 1;
             SysTime.Start();
         }
@@ -81,6 +98,23 @@ namespace PlcConfigurationTool.ConfigTemplates
         {
             SysTime.Stop();
             base.OnFormClosing(e);
+        }
+
+        // 每通道一个页面（CAN1…），网关模式再加网络信息页面
+        private void AddChannelPages()
+        {
+            for (int i = 0; i < ChannelCount; i++)
+            {
+                var channel = new UserControlCanChannel(i, ChannelCount) { Dock = DockStyle.Fill };
+                TabPage page = Tools.GetTabPage($"CAN{i + 1}");
+                page.Controls.Add(channel);
+                LTabPanel.TabPages.Add(page);
+                CConfig.Add(channel);
+            }
+            if (DevWorkMode != EnumDeviceWorkMode.GatewayMode) return;
+            TabPage network = Tools.GetTabPage("网络信息");
+            network.Controls.Add(NetWorkInfo);
+            LTabPanel.TabPages.Add(network);
         }
 
         #region 可重写的任务

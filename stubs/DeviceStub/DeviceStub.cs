@@ -17,6 +17,8 @@ namespace DeviceStub
         private readonly object _lock = new object();
         private TcpListener _listener;
         private Dictionary<string, byte[]> _blocks;
+        private Dictionary<string, byte[]> _canBlocks = new Dictionary<string, byte[]>();
+        private byte[] _network = { 127, 0, 0, 1, 255, 0, 0, 0, 127, 0, 0, 1 };
         private readonly Dictionary<int, uint> _statusQueries = new Dictionary<int, uint>();
 
         /// <summary>
@@ -77,7 +79,8 @@ namespace DeviceStub
                     }
                     Console.WriteLine("Rx " + BitConverter.ToString(request));
                     byte[] reply = Handle(request);
-                    if (reply == null) continue;
+                    // 复位：断开连接，设备重新等待连接
+                    if (reply == null) return;
                     Console.WriteLine("Tx " + BitConverter.ToString(reply));
                     stream.Write(reply, 0, reply.Length);
                 }
@@ -88,14 +91,14 @@ namespace DeviceStub
         }
 
         /// <summary>
-        /// 处理一个请求，返回应答（无应答时为null）
+        /// 处理一个请求，返回应答（复位命令无应答，返回null）
         /// </summary>
         public byte[] Handle(byte[] request)
         {
             lock (_lock)
             {
                 string name = Encoding.ASCII.GetString(request, 2, request[1]);
-                return name == "MODBUSCAN" ? HandleModbusCan(request) : null;
+                return name == "MODBUSCAN" ? HandleModbusCan(request) : HandleCanCommand(request);
             }
         }
 
@@ -170,6 +173,56 @@ namespace DeviceStub
                 ["1.0.2"] = Block(w => { w.Write(0u); w.Write(115200u); w.Write(new byte[] { 0, 8, 1, 1 }); }),
                 ["1.0.3"] = Block(w => { for (int i = 0; i < 8; i++) w.Write((ushort)(i < 4 ? 100 : 0)); }),
             };
+        }
+        #endregion
+
+        #region DRADEDOR232/418
+        // 请求: [长度][名称长度][命令名][操作][参数...][数据]
+        // 应答: [长度][长度][请求头][数据长度(2)][0x0A][数据]；IPADR/IPAD应答: [长度][请求头][数据][结果]
+        private byte[] HandleCanCommand(byte[] request)
+        {
+            int nameLength = request[1];
+            string name = Encoding.ASCII.GetString(request, 2, nameLength);
+            int operation = request[2 + nameLength];
+            int dataLength = request.Length - 3 - nameLength;
+            int argCount = name == "CANPARAM" || name == "CANSTATUS" ? 1 : name == "CANFILTER" || name == "CANMAP" || name == "CANSET" ? 2 : name == "IPAD" && dataLength > 12 ? 2 : 0;
+            byte[] head = request.Skip(1).Take(2 + nameLength + argCount).ToArray();
+            byte[] args = head.Skip(2 + nameLength).ToArray();
+            byte[] data = request.Skip(1 + head.Length).ToArray();
+            string key = name + string.Concat(args.Select(a => "." + a));
+
+            switch (name)
+            {
+                case "RESET":
+                    return null;
+                case "IPADR":
+                    return Reply(request.Take(1 + head.Length).ToArray(), _network.Concat(new byte[] { 0xAA }).ToArray());
+                case "IPAD":
+                    // 418的IPAD带参数，数据为网络信息加"IPAD"，成功为0x0A；232为0xAA
+                    _network = data.Take(12).ToArray();
+                    return Reply(request.Take(1 + head.Length).ToArray(), new byte[] { (byte)(argCount > 0 ? 0x0A : 0xAA) });
+                case "CANSET":
+                    if (args[1] == 2) _canBlocks.Clear();
+                    return CanReply(head, args.Concat(new byte[] { 0x0A }).ToArray());
+                case "CANSTATUS":
+                    // 写过参数的通道总线正常、空闲，否则状态未知
+                    return CanReply(head, new byte[] { (byte)(_canBlocks.ContainsKey("CANPARAM." + args[0]) ? 1 : 0), 1, 0, 0, 0 });
+            }
+            if (operation == 2)
+            {
+                _canBlocks[key] = data;
+                return CanReply(head, new byte[0]);
+            }
+            byte[] block;
+            if (!_canBlocks.TryGetValue(key, out block))
+                block = name == "CANROUTER" ? new byte[8] : name == "CANPARAM" ? new byte[4] : new byte[9];
+            return CanReply(head, operation == 1 ? block : new byte[0]);
+        }
+
+        private static byte[] CanReply(byte[] head, byte[] data)
+        {
+            byte[] body = head.Concat(new byte[] { (byte)data.Length, (byte)(data.Length >> 8), 0x0A }).Concat(data).ToArray();
+            return new byte[] { (byte)(body.Length + 2), (byte)(body.Length + 1) }.Concat(body).ToArray();
         }
         #endregion
 

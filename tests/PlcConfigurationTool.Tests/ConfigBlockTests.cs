@@ -62,6 +62,28 @@ namespace PlcConfigurationTool.Tests
         }
 
         [Fact]
+        public void CanGenericBlocksRoundTripAndRefuseShortBuffers()
+        {
+            var param = new CanParam { BaudRate = EnumBaudRate.BaudRate_250, DataBaudRate = EnumDataBaudRate.BaudRate_2000, CanFilterNum = 2, CanMapNum = 1 };
+            var filter = new IdFilter { FrameFormat = 1, CanId = 0x18FF0001, Mask = 0x1FFFFF00 };
+            var remap = new IdRemap { SourceId = 0x123, TargetId = 0x321 };
+            var status = new BusStatusInfo { BusStatus = EnumBusStatus.ErrorPassive, ACTStatus = EnumACTStatus.Receiver, ErrorCode = EnumErrorCode.AckError, TransmitErrorCounter = 128, ReceiveErrorCounter = 7 };
+            Assert.Equal(new byte[] { 5, 2, 2, 1 }, param.ToBytes());
+            Assert.Equal(new byte[] { 1, 0x01, 0x00, 0xFF, 0x18, 0x00, 0xFF, 0xFF, 0x1F }, filter.ToBytes());
+
+            Func<byte[]>[] writers = { param.ToBytes, filter.ToBytes, remap.ToBytes, status.ToBytes };
+            var copies = new object[] { new CanParam(), new IdFilter(), new IdRemap(), new BusStatusInfo() };
+            for (int i = 0; i < copies.Length; i++)
+            {
+                byte[] bytes = writers[i]();
+                dynamic copy = copies[i];
+                Assert.False(copy.SetValue(bytes.Take(bytes.Length - 1).ToArray()));
+                Assert.True(copy.SetValue(bytes));
+                Assert.Equal(bytes, (byte[])copy.ToBytes());
+            }
+        }
+
+        [Fact]
         public void InvalidAddressTextLeavesTheAddress()
         {
             var tcp = new ModbusTcpSlaveConfig { IPString = "256.1.1.1" };

@@ -33,6 +33,16 @@ namespace PlcConfigurationTool.Tests
         }
 
         [Fact]
+        public void CanCommandHeadCarriesNameOperationAndArgumentsBehindLengthBytes()
+        {
+            byte[] head = Helpers.CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Read, 1, 3);
+            Assert.Equal(new byte[] { 9 }.Concat(Encoding.ASCII.GetBytes("CANFILTER")).Concat(new byte[] { 1, 1, 3 }), head);
+            byte[] packet = Helpers.CanCommandGenerator.InsertLengthBytes(head, true, true);
+            Assert.Equal(new byte[] { 14 }.Concat(head), packet);
+            Assert.Equal(new byte[] { 15 }.Concat(packet), Helpers.CanCommandGenerator.InsertLengthBytes(packet, true, true));
+        }
+
+        [Fact]
         public void ChannelOutOfRangeAndOversizedPacketAreRefused()
         {
             Assert.Throws<ArgumentException>(() => ProtocolHelper.BuildCanStatusCommand(256));
