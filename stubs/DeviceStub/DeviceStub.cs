@@ -210,14 +210,16 @@ namespace DeviceStub
             }
             if (operation == 2)
             {
+                // 转发表按4个通道保存，每通道2字节；写入的通道覆盖前面的部分
+                if (name == "CANROUTER") data = data.Concat(Read(key, 8).Skip(data.Length)).Take(8).ToArray();
                 _canBlocks[key] = data;
                 return CanReply(head, new byte[0]);
             }
-            byte[] block;
-            if (!_canBlocks.TryGetValue(key, out block))
-                block = name == "CANROUTER" ? new byte[8] : name == "CANPARAM" ? new byte[4] : new byte[9];
-            return CanReply(head, operation == 1 ? block : new byte[0]);
+            return CanReply(head, operation == 1 ? Read(key, name == "CANROUTER" ? 8 : name == "CANPARAM" ? 4 : 9) : new byte[0]);
         }
+
+        // 保存的数据，未写过时为全零
+        private byte[] Read(string key, int length) => _canBlocks.TryGetValue(key, out byte[] block) ? block : new byte[length];
 
         private static byte[] CanReply(byte[] head, byte[] data)
         {
