@@ -18,6 +18,7 @@ namespace PlcConfigurationTool
             new PlcModelInfo("DRADEDOR-GT-8121", typeof(DRADEDOR8121Config), 2, 40, EnumDeviceWorkMode.Dradedor_8121),
             new PlcModelInfo("DRADEDOR232", typeof(DRADEDOR232Config), 2, 0, EnumDeviceWorkMode.GatewayMode),
             new PlcModelInfo("DRADEDOR418", typeof(DRADEDOR418Config), 4, 0, EnumDeviceWorkMode.GatewayMode),
+            new PlcModelInfo("DRADEDOR246", typeof(DRADEDOR246Config), 2, 0, EnumDeviceWorkMode.RoutingMode),
         };
 
         /// <summary>

@@ -87,7 +87,15 @@ namespace PlcConfigurationTool.ConfigTemplates
             if (LTabPanel.TabCount == 0) AddChannelPages();
             // 标题页签（不可选）放在最前，型号窗体的页签从第1页开始
             LTabPanel.TabPages.Insert(LTabPanel.HeaderPosition, new TabPage());
-            base.OnLoad(e);
+            // 型号窗体加载时（如打开串口）抛出的异常记入日志
+            try
+            {
+                base.OnLoad(e);
+            }
+            catch (Exception ex)
+            {
+                LogWarning(ex.Message);
+            }
             UIHelper.SetFormColor(this);
             UIHelper.TranslateControlToEnglish(this, false, true);
             if (LTabPanel.TabCount > 1) LTabPanel.SelectedIndex = 1;

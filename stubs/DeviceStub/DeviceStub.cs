@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Ports;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -16,6 +17,7 @@ namespace DeviceStub
     {
         private readonly object _lock = new object();
         private TcpListener _listener;
+        private SerialPort _serial;
         private Dictionary<string, byte[]> _blocks;
         private Dictionary<string, byte[]> _canBlocks = new Dictionary<string, byte[]>();
         private byte[] _network = { 127, 0, 0, 1, 255, 0, 0, 0, 127, 0, 0, 1 };
@@ -42,7 +44,21 @@ namespace DeviceStub
             return ((IPEndPoint)_listener.LocalEndpoint).Port;
         }
 
-        public void Stop() => _listener?.Stop();
+        /// <summary>
+        /// 在串口（如socat建立的伪终端一端）上应答；请求前有两个长度字节
+        /// </summary>
+        public void StartSerial(string path)
+        {
+            _serial = new SerialPort(path, 115200);
+            _serial.Open();
+            new Thread(() => Serve(_serial.BaseStream, 1)) { IsBackground = true }.Start();
+        }
+
+        public void Stop()
+        {
+            _listener?.Stop();
+            _serial?.Close();
+        }
 
         private void AcceptLoop()
         {
@@ -52,7 +68,7 @@ namespace DeviceStub
                 {
                     using (TcpClient client = _listener.AcceptTcpClient())
                     {
-                        Serve(client.GetStream());
+                        Serve(client.GetStream(), 0);
                     }
                 }
             }
@@ -61,8 +77,8 @@ namespace DeviceStub
             }
         }
 
-        // 每个请求以总长度字节开头
-        private void Serve(Stream stream)
+        // 每个请求以总长度字节开头；串口请求多一个外层长度字节（skip为1）
+        private void Serve(Stream stream, int skip)
         {
             try
             {
@@ -78,14 +94,14 @@ namespace DeviceStub
                         read += n;
                     }
                     Console.WriteLine("Rx " + BitConverter.ToString(request));
-                    byte[] reply = Handle(request);
+                    byte[] reply = Handle(request.Skip(skip).ToArray());
                     // 复位：断开连接，设备重新等待连接
                     if (reply == null) return;
                     Console.WriteLine("Tx " + BitConverter.ToString(reply));
                     stream.Write(reply, 0, reply.Length);
                 }
             }
-            catch (IOException)
+            catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException || ex is InvalidOperationException)
             {
             }
         }

@@ -3,6 +3,7 @@ using PlcConfigurationTool.ConfigTemplates;
 using PlcConfigurationTool.Controls;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -16,18 +17,21 @@ namespace PlcConfigurationTool.Tests
         /// <summary>
         /// 按启动程序的型号参数创建窗体，连接本机端口23043上的设备替身；受保护的任务经反射在窗体线程上运行
         /// </summary>
-        private sealed class Window : IDisposable
+        internal sealed class Window : IDisposable
         {
             public readonly Device Device = new Device();
             public readonly DradedorConfigBase Form;
 
-            public Window(Type type, int channels)
+            /// <param name="pty">串口型号：socat伪终端对两端所在的目录，设备替身在dev端，窗体在app端</param>
+            public Window(Type type, int channels, string pty = null)
             {
-                Device.Start(23043);
+                if (pty == null) Device.Start(23043);
+                else Device.StartSerial(Path.Combine(pty, "dev"));
                 Form = (DradedorConfigBase)Activator.CreateInstance(type);
                 Form.DevIP = "127.0.0.1";
+                Form.DevSerialPort = pty == null ? null : Path.Combine(pty, "app");
                 Form.ChannelCount = channels;
-                Form.DevWorkMode = EnumDeviceWorkMode.GatewayMode;
+                Form.DevWorkMode = pty == null ? EnumDeviceWorkMode.GatewayMode : EnumDeviceWorkMode.RoutingMode;
                 Form.Show();
                 Pump(0.5);
             }
