@@ -17,7 +17,9 @@ namespace DeviceStub
     {
         private readonly object _lock = new object();
         private TcpListener _listener;
+        private TcpClient _client;
         private SerialPort _serial;
+        private Thread _serialThread;
         private Dictionary<string, byte[]> _blocks;
         private Dictionary<string, byte[]> _canBlocks = new Dictionary<string, byte[]>();
         private byte[] _network = { 127, 0, 0, 1, 255, 0, 0, 0, 127, 0, 0, 1 };
@@ -49,15 +51,21 @@ namespace DeviceStub
         /// </summary>
         public void StartSerial(string path)
         {
-            _serial = new SerialPort(path, 115200);
+            _serial = new SerialPort(path, 115200) { ReadTimeout = 100 };
             _serial.Open();
-            new Thread(() => Serve(_serial.BaseStream, 1)) { IsBackground = true }.Start();
+            _serialThread = new Thread(() => Serve(_serial.BaseStream, 1)) { IsBackground = true };
+            _serialThread.Start();
         }
 
+        /// <summary>
+        /// 停止；串口的读线程退出后才返回，不会读到之后打开的串口
+        /// </summary>
         public void Stop()
         {
             _listener?.Stop();
+            _client?.Close();
             _serial?.Close();
+            _serialThread?.Join();
         }
 
         private void AcceptLoop()
@@ -66,9 +74,9 @@ namespace DeviceStub
             {
                 while (true)
                 {
-                    using (TcpClient client = _listener.AcceptTcpClient())
+                    using (_client = _listener.AcceptTcpClient())
                     {
-                        Serve(client.GetStream(), 0);
+                        Serve(_client.GetStream(), 0);
                     }
                 }
             }
@@ -82,14 +90,14 @@ namespace DeviceStub
         {
             try
             {
-                int length;
-                while ((length = stream.ReadByte()) > 0)
+                byte[] first = new byte[1];
+                while (Read(stream, first, 0, 1) > 0 && first[0] > 0)
                 {
-                    byte[] request = new byte[length];
-                    request[0] = (byte)length;
-                    for (int read = 1; read < length;)
+                    byte[] request = new byte[first[0]];
+                    request[0] = first[0];
+                    for (int read = 1; read < request.Length;)
                     {
-                        int n = stream.Read(request, read, length - read);
+                        int n = Read(stream, request, read, request.Length - read);
                         if (n == 0) return;
                         read += n;
                     }
@@ -101,8 +109,23 @@ namespace DeviceStub
                     stream.Write(reply, 0, reply.Length);
                 }
             }
-            catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException || ex is InvalidOperationException)
+            catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException || ex is InvalidOperationException || ex is TimeoutException)
             {
+            }
+        }
+
+        // 串口的读超时只为关闭时能退出：超时后串口仍打开就继续等
+        private int Read(Stream stream, byte[] buffer, int offset, int count)
+        {
+            while (true)
+            {
+                try
+                {
+                    return stream.Read(buffer, offset, count);
+                }
+                catch (TimeoutException) when (_serial != null && _serial.IsOpen)
+                {
+                }
             }
         }
 
