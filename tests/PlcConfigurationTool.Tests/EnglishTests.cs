@@ -35,6 +35,7 @@ namespace PlcConfigurationTool.Tests
                 typeof(EnumModbus.EnumUnitType), typeof(EnumModbus.EnumDataSource), typeof(EnumModbus.EnumRegisterType), typeof(EnumModbus.EnumByteOrder),
                 typeof(EnumModbus.EnumModbusMode), typeof(EnumModbus.EnumSerialBaudRate), typeof(EnumModbus.EnumStopBit), typeof(EnumModbus.EnumParityBit),
                 typeof(EnumModbus.EnumBool), typeof(EnumModbus.EnumBaudRate), typeof(EnumModbus.EnumDataBaudRate), typeof(EnumModbus.EnumCanFDStandard),
+                typeof(EnumBaudRate), typeof(EnumDataBaudRate), typeof(EnumBusStatus), typeof(EnumACTStatus), typeof(EnumErrorCode),
             };
             foreach (string text in enums.SelectMany(t => Enum.GetValues(t).Cast<Enum>()).Select(Tools.GetEnumDescription))
             {
