@@ -62,5 +62,18 @@ namespace PlcConfigurationTool.Tests
             }
             Assert.Equal(frame.ToBytes(), DRADEDOR8121.ToolHelper.GetTxFrameFromRow(row).ToBytes());
         }
+
+        [Theory]
+        [InlineData(0x00010000u)]
+        [InlineData(0x00000000u)]
+        public void ChannelStatusTextWithTheClockBitSetOrClearHasNoChinese(uint busStatus)
+        {
+            var page = new UserCanChannelStatus { Status = new CanStatusConfig { BusStatus = busStatus } };
+            page.SyncSettingsToUI();
+            string text = page.Controls.Find("LabDescription", true)[0].Text;
+
+            Assert.Contains("(CCC)", text);
+            Assert.DoesNotContain(text, c => c >= 0x4E00 && c <= 0x9FFF);
+        }
     }
 }
