@@ -160,7 +160,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 TcpComm.Instance().Configure(DevIP, 23043);
                 Pbr.PerformStep();
                 await Task.Delay(100);
-                TcpComm.Instance().Start();
+                if (!TcpComm.Instance().Start()) return false;
                 Pbr.PerformStep();
                 Pbr.PerformStep();
                 await Task.Delay(500);
@@ -179,7 +179,7 @@ namespace PlcConfigurationTool.ConfigTemplates
             {
                 // Channels are read into new objects and assigned to CConfig only after every read
                 // succeeds. An early return leaves the existing CanInfo untouched, though the
-                // checkboxes below may already be set.
+                // checkboxes below may already be changed.
                 Dictionary<int, CANGenericInfoClass> backupMap = new Dictionary<int, CANGenericInfoClass>();
                 int offset = 0;
                 RefreshPbr(ChannelCount + 1);
@@ -202,9 +202,9 @@ namespace PlcConfigurationTool.ConfigTemplates
                     if (retu1[Param.Length + 3] != 0x0A) return false;
                     backupMap[i].CanConfig.SetValue(retu1.Skip(ParamHead.Length + 5).ToArray());
                     backupMap[i].IdFilters.Clear();
-                    // These checkboxes are only ever turned on here, never cleared.
-                    if (backupMap[i].CanConfig.CanFilterNum > 0) CConfig[i].CbxFilterCheck = true;
-                    if (backupMap[i].CanConfig.CanMapNum > 0) CConfig[i].CbxRemapCheck = true;
+                    // The checkboxes follow the counts read from the device.
+                    CConfig[i].CbxFilterCheck = backupMap[i].CanConfig.CanFilterNum > 0;
+                    CConfig[i].CbxRemapCheck = backupMap[i].CanConfig.CanMapNum > 0;
                     for (byte j = 0; j < backupMap[i].CanConfig.CanFilterNum; j++)
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Read, i, j);
@@ -253,7 +253,7 @@ namespace PlcConfigurationTool.ConfigTemplates
             {
                 byte[] touter = new byte[2 * ChannelCount];
                 int offset = 0;
-                RefreshPbr(ChannelCount + 2);
+                RefreshPbr(ChannelCount + 1);
                 for (byte i = 0; i < ChannelCount; i++)
                 {
                     // Cloned so that zeroing the counts for unchecked boxes doesn't change the

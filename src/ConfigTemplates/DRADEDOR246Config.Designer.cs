@@ -110,8 +110,8 @@ namespace PlcConfigurationTool.ConfigTemplates
                     //清空[i]第一级数据
                     backupMap[i].IdFilters.Clear();
                     //同步界面,选择框的状态应该与实际数量相符
-                    if (backupMap[i].CanConfig.CanFilterNum >0)  CConfig[i].CbxFilterCheck = true;                    
-                    if (backupMap[i].CanConfig.CanMapNum > 0) CConfig[i].CbxRemapCheck = true;
+                    CConfig[i].CbxFilterCheck = backupMap[i].CanConfig.CanFilterNum > 0;
+                    CConfig[i].CbxRemapCheck = backupMap[i].CanConfig.CanMapNum > 0;
 
                     //操作Filter模块
                     for (byte j = 0; j < backupMap[i].CanConfig.CanFilterNum; j++)
@@ -170,7 +170,7 @@ namespace PlcConfigurationTool.ConfigTemplates
             {
                 byte[] touter = new byte[2 * ChannelCount];
                 int offset = 0;
-                this.RefreshPbr(ChannelCount + 2);
+                this.RefreshPbr(ChannelCount + 1);
 
                 for (byte i = 0; i < ChannelCount; i++)
                 {

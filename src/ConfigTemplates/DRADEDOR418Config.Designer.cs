@@ -131,7 +131,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 TcpComm.Instance().Configure(this.DevIP, 23043);
                 this.Pbr.PerformStep();
                 await Task.Delay(100);
-                TcpComm.Instance().Start();
+                if (!TcpComm.Instance().Start()) return false;
                 this.Pbr.PerformStep();
                 await Task.Delay(100);
                 this.Pbr.PerformStep();
@@ -176,8 +176,8 @@ namespace PlcConfigurationTool.ConfigTemplates
                     //清空[i]第一级数据
                     info.IdFilters.Clear();
                     //同步界面,选择框的状态应该与实际数量相符
-                    if (info.CanConfig.CanFilterNum > 0) CConfig[i].CbxFilterCheck = true;
-                    if (info.CanConfig.CanMapNum > 0) CConfig[i].CbxRemapCheck = true;
+                    CConfig[i].CbxFilterCheck = info.CanConfig.CanFilterNum > 0;
+                    CConfig[i].CbxRemapCheck = info.CanConfig.CanMapNum > 0;
 
                     //操作Filter模块
                     for (byte j = 0; j < info.CanConfig.CanFilterNum; j++)
@@ -224,7 +224,7 @@ namespace PlcConfigurationTool.ConfigTemplates
             {
                 byte[] touter = new byte[2 * ChannelCount];
                 int offset = 0;
-                this.RefreshPbr(ChannelCount + 2);
+                this.RefreshPbr(ChannelCount + 1);
 
                 for (byte i = 0; i < ChannelCount; i++)
                 {
@@ -238,12 +238,14 @@ namespace PlcConfigurationTool.ConfigTemplates
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Write, i);
                     byte[] Param = CanCommandGenerator.InsertLengthBytes(ParamHead.Concat(info.CanConfig.ToBytes()).ToArray(), !false, true);
                     byte[] retu1 = await this.SendCommand(Param);
+                    if (retu1.Last() != 0x0a) return false;
                     //操作Filter模块
                     for (byte j = 0; j < info.CanConfig.CanFilterNum; j++)
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Write, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(FilterHead.Concat(info.IdFilters[j].ToBytes()).ToArray(), !false, true);
                         byte[] retu12 = await this.SendCommand(Filter);
+                        if (retu12.Last() != 0x0a) return false;
                     }
                     //操作Map模块
                     for (byte j = 0; j < info.CanConfig.CanMapNum; j++)
@@ -251,6 +253,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Write, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), !false, true);
                         byte[] retu13 = await this.SendCommand(Filter);
+                        if (retu13.Last() != 0x0a) return false;
                     }
 
                     Tools.WriteUInt16(info.DataForwarding, touter, ref offset, EnumByteOrder.LitEndian);
@@ -265,7 +268,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] retu14 = await this.SendCommand(Router);
 
                 if (retu14.Last() == 0x0a) Console.WriteLine("成功");
-                else Console.WriteLine("失败");
+                else { Console.WriteLine("失败"); return false; }
 
                 this.Pbr.PerformStep();
                 return true;

@@ -30,6 +30,11 @@ namespace DeviceStub
         /// </summary>
         public int RefusedControl { get; set; }
 
+        /// <summary>
+        /// 应答失败（状态0x1A）且不保存的232/418写入命令名，如"CANROUTER"；null为无
+        /// </summary>
+        public string RefusedCommand { get; set; }
+
         public Device()
         {
             RestoreDefaults();
@@ -249,6 +254,7 @@ namespace DeviceStub
             }
             if (operation == 2)
             {
+                if (name == RefusedCommand) return CanReply(head, new byte[0], 0x1A);
                 // 转发表按4个通道保存，每通道2字节；写入的通道覆盖前面的部分
                 if (name == "CANROUTER") data = data.Concat(Read(key, 8).Skip(data.Length)).Take(8).ToArray();
                 _canBlocks[key] = data;
@@ -260,9 +266,9 @@ namespace DeviceStub
         // 保存的数据，未写过时为全零
         private byte[] Read(string key, int length) => _canBlocks.TryGetValue(key, out byte[] block) ? block : new byte[length];
 
-        private static byte[] CanReply(byte[] head, byte[] data)
+        private static byte[] CanReply(byte[] head, byte[] data, byte status = 0x0A)
         {
-            byte[] body = head.Concat(new byte[] { (byte)data.Length, (byte)(data.Length >> 8), 0x0A }).Concat(data).ToArray();
+            byte[] body = head.Concat(new byte[] { (byte)data.Length, (byte)(data.Length >> 8), status }).Concat(data).ToArray();
             return new byte[] { (byte)(body.Length + 2), (byte)(body.Length + 1) }.Concat(body).ToArray();
         }
         #endregion

@@ -93,6 +93,13 @@ namespace PlcConfigurationTool.Tests
                 Assert.True(window.Job("UploadConfig"));
                 Assert.Equal(0, window.Channels[0].CanInfo.CanConfig.CanFilterNum);
                 Assert.Single(window.Channels[0].CanInfo.IdRemaps);
+
+                // 设备对参数或转发表写入应答失败：下载失败
+                foreach (string refused in new[] { "CANPARAM", "CANROUTER" })
+                {
+                    window.Device.RefusedCommand = refused;
+                    Assert.False(window.Job("DownloadConfig"));
+                }
             }
         }
 
@@ -109,6 +116,7 @@ namespace PlcConfigurationTool.Tests
                 Assert.Equal(EnumBaudRate.BaudRate_1000, window.Channels[1].CanInfo.CanConfig.BaudRate);
 
                 window.Device.Stop();
+                Assert.False(window.Job("Reconnect"));
                 window.Device.Start(23043);
                 Assert.True(window.Job("Reconnect"));
                 Assert.True(window.Job("UploadConfig"));
