@@ -95,8 +95,8 @@ namespace PlcConfigurationTool.DRADEDOR8121
         }
 
         /// <summary>
-        /// Returns null only for a null row; on any parse failure the catch keeps the partly filled
-        /// object, so the caller gets defaults for the fields not yet read.
+        /// Returns null for a null row or on any parse failure, so the caller never gets a partly
+        /// filled object.
         /// </summary>
         public static CanSendMsgConfig GetTxFrameFromRow(DataGridViewRow row)
         {
@@ -111,8 +111,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
                 canSendMsg.IDE = (byte)Tools.GetValueFromDescription<EnumModbus.EnumFrameFormat>(UIHelper.TranslateToChinese(row.Cells["colOriginalType"].Value?.ToString()));
                 canSendMsg.RTR = (byte)Tools.GetValueFromDescription<EnumModbus.EnumFrameType>(UIHelper.TranslateToChinese(row.Cells["colRemoteFrame"].Value?.ToString()));
                 canSendMsg.FD =  (byte)Tools.GetValueFromDescription<EnumModbus.EnumCanType>(UIHelper.TranslateToChinese(row.Cells["colCANType"].Value?.ToString()));
-                // Convert.ToByte fails above 255, and the exception is swallowed, leaving the
-                // default length of 8.
+                // Convert.ToByte fails above 255, and the row then gives null.
                 canSendMsg.CanLen = Convert.ToByte(row.Cells["colDataLength"].Value);
                 canSendMsg.TrigerCanID = Convert.ToUInt32(row.Cells["colTriggerID"].Value?.ToString().Replace("0x", ""), 16);
                 canSendMsg.TrigerMode = (byte)Tools.GetValueFromDescription<EnumModbus.EnumTriggerMode>(UIHelper.TranslateToChinese(row.Cells["colTriggerMode"].Value?.ToString()));
@@ -129,7 +128,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
                     canSendMsg.Data = data;
                 }
             }
-            catch { }
+            catch { return null; }
             return canSendMsg;
         }
 
@@ -182,8 +181,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
         }
 
         /// <summary>
-        /// Like the send version: null only for a null row, and a parse failure returns a partly
-        /// filled object.
+        /// Like the send version: null for a null row or a parse failure.
         /// </summary>
         public static CanRecvMsgConfig GetRxFrameFromRow(DataGridViewRow row)
         {
@@ -203,7 +201,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
                     canRecvMsg.Data = data;
                 }
             }
-            catch { }
+            catch { return null; }
             return canRecvMsg;
         }
 
@@ -246,7 +244,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
         }
 
         /// <summary>
-        /// Builds one mapping from a row; on a parse error the partly filled object is returned.
+        /// Builds one mapping from a row; on a parse error null is returned.
         /// </summary>
         public static CanDataMapConfig GetBasicDataTypeFromRow(DataGridViewRow row, bool isSend = true)
         {
@@ -255,8 +253,8 @@ namespace PlcConfigurationTool.DRADEDOR8121
             try
             {
                 basicDataType = new CanDataMapConfig();
-                // Length and offset are parsed as bytes, so values above 255 throw and stop
-                // parsing here, even though the fields are 16-bit.
+                // Length and offset are parsed as bytes, so values above 255 throw and give null,
+                // even though the fields are 16-bit.
                 basicDataType.CanLen = Convert.ToByte(row.Cells["colOpLength"].Value?.ToString());
                 basicDataType.CanOffSet = Convert.ToByte(row.Cells["colOffset"].Value?.ToString());
                 basicDataType.Mode = (byte)Tools.GetValueFromDescription<EnumModbus.EnumUnitType>(UIHelper.TranslateToChinese(row.Cells["colOpUnit"].Value?.ToString()));
@@ -270,7 +268,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
                 basicDataType.BigMode = (byte)Tools.GetValueFromDescription<EnumModbus.EnumByteOrder>(UIHelper.TranslateToChinese(row.Cells["colByteOrder"].Value?.ToString()));
                 basicDataType.ModbusAddr = Convert.ToUInt16(row.Cells["colModbusAddr"].Value?.ToString());
             }
-            catch { }
+            catch { return null; }
             return basicDataType;
         }
 

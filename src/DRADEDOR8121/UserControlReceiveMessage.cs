@@ -264,10 +264,13 @@ namespace PlcConfigurationTool.DRADEDOR8121
             {
                 Console.WriteLine($"{dataGridView.Name}单元格 [{e.RowIndex}, {e.ColumnIndex}] 不需要更新数据");
             }
+            else if (RefreshData(dataGridView.Name, e.RowIndex))//更新数据
+            {
+                Console.WriteLine($"{dataGridView.Name}单元格 [{e.RowIndex}, {e.ColumnIndex}] 更新数据");
+            }
             else
             {
-                RefreshData(dataGridView.Name, e.RowIndex);//更新数据
-                Console.WriteLine($"{dataGridView.Name}单元格 [{e.RowIndex}, {e.ColumnIndex}] 更新数据");
+                Console.WriteLine($"{dataGridView.Name}单元格 [{e.RowIndex}, {e.ColumnIndex}] 更新数据失败");
             }
             // The flag is reset after every validation, so each edit must pass validation again
             // before it is written back.
@@ -275,9 +278,9 @@ namespace PlcConfigurationTool.DRADEDOR8121
         }
 
         /// <summary>
-        /// 更新数据
+        /// 更新数据，返回是否已写入
         /// </summary>
-        private void RefreshData(string DgvName, int RowIndex)
+        private bool RefreshData(string DgvName, int RowIndex)
         {
             try
             {
@@ -286,22 +289,24 @@ namespace PlcConfigurationTool.DRADEDOR8121
                     case "DgvRxFrame":
                         var rxFrame = ToolHelper.GetRxFrameFromRow(DgvRxFrame.Rows[RowIndex]);
                         // A row that cannot be read leaves the model unchanged.
-                        if (rxFrame == null) return;
+                        if (rxFrame == null) return false;
                         // The edited row is stored in the slot of the selected message, which
                         // relies on the edited row being the selected one.
                         _recvMsg[RxSeletcIndex] = rxFrame;
                         break;
                     case "DgvRxFrameData":
                         var basicData = ToolHelper.GetBasicDataTypeFromRow(DgvRxFrameData.Rows[RowIndex], false);
-                        if (basicData == null) return;
+                        if (basicData == null) return false;
                         // Detail rows are built in the order of the selected message's Data list,
                         // so RowIndex is also the index into that list.
                         _recvMsg[RxSeletcIndex].Data[RowIndex] = basicData;
                         break;
                 }
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
@@ -413,8 +418,11 @@ namespace PlcConfigurationTool.DRADEDOR8121
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                // 表格与接收报文列表不一致时按列表重建表格
+                Console.WriteLine($"添加/删除数据错误: {ex.Message}");
+                SyncSettingsToUI();
             }
         }
 
@@ -475,6 +483,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
             {
                 components.Dispose();
             }
+            DgvCellUpdateRuleHandler.RegisterLimitsChanged -= DgvCellUpdateRuleHandler_RegisterLimitsChanged;
             base.Dispose(disposing);
         }
 

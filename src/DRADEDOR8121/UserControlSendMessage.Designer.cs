@@ -10,6 +10,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
             {
                 components.Dispose();
             }
+            DgvCellUpdateRuleHandler.RegisterLimitsChanged -= DgvCellUpdateRuleHandler_RegisterLimitsChanged;
             base.Dispose(disposing);
         }
 

@@ -235,10 +235,13 @@ namespace PlcConfigurationTool.DRADEDOR8121
             {
                 Console.WriteLine($"{Grid.Name}单元格 [{e.RowIndex}, {e.ColumnIndex}] 不需要更新数据");
             }
+            else if (RefreshData(Grid.Name, e.RowIndex))
+            {
+                Console.WriteLine($"{Grid.Name}单元格 [{e.RowIndex}, {e.ColumnIndex}] 更新数据");
+            }
             else
             {
-                RefreshData(Grid.Name, e.RowIndex);
-                Console.WriteLine($"{Grid.Name}单元格 [{e.RowIndex}, {e.ColumnIndex}] 更新数据");
+                Console.WriteLine($"{Grid.Name}单元格 [{e.RowIndex}, {e.ColumnIndex}] 更新数据失败");
             }
             IsVerify = false;
 
@@ -246,10 +249,10 @@ namespace PlcConfigurationTool.DRADEDOR8121
 
 
         /// <summary>
-        /// 响应变化
+        /// 响应变化，返回是否已写入
         /// </summary>
         /// <param name="RowIndex"></param>
-        private void RefreshData(String DgvName, int RowIndex)
+        private bool RefreshData(String DgvName, int RowIndex)
         {
             try
             {
@@ -258,18 +261,21 @@ namespace PlcConfigurationTool.DRADEDOR8121
                     case "DgvTxFrame":
                         if (ToolHelper.GetTxFrameFromRow(DgvTxFrame.Rows[RowIndex]) is CanSendMsgConfig _AcquisitionSetting)
                             _SendMsg[TxSeletcIndex] = _AcquisitionSetting;
+                        else return false;
                         break;
                     case "DgvTxFrameData":
                         // A data grid row index is also the index into the selected frame's Data
                         // list.
                         if (ToolHelper.GetBasicDataTypeFromRow(DgvTxFrameData.Rows[RowIndex], true) is CanDataMapConfig _MonitorSlave)
                             _SendMsg[TxSeletcIndex].Data[RowIndex] = _MonitorSlave;
+                        else return false;
                         break;
                     default:
                         break;
                 }
+                return true;
             }
-            catch { }
+            catch { return false; }
         }
         private void Grid_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
         {
@@ -372,7 +378,12 @@ namespace PlcConfigurationTool.DRADEDOR8121
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                // 表格与发送报文列表不一致时按列表重建表格
+                Console.WriteLine($"添加/删除数据错误: {ex.Message}");
+                SyncSettingsToUI();
+            }
         }
         private void Grid_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {

@@ -111,6 +111,24 @@ namespace PlcConfigurationTool.Tests
             ToolHelper.InitializeFrameData(data, true);
             ToolHelper.AddDgvRow(data, maps[0], true, true);
             Assert.Equal(maps[0].ToBytes(), ToolHelper.GetBasicDataTypeFromRow(data.Rows[0], true).ToBytes());
+
+            // 无法解析的单元格：整行不读出，不返回只填了一部分的对象
+            tx.Rows[0].Cells["colCycleTime"].Value = "x";
+            rx.Rows[0].Cells["colFrameID"].Value = "0xZZ";
+            data.Rows[0].Cells["colModbusAddr"].Value = "70000";
+            Assert.Null(ToolHelper.GetTxFrameFromRow(tx.Rows[0]));
+            Assert.Null(ToolHelper.GetRxFrameFromRow(rx.Rows[0]));
+            Assert.Null(ToolHelper.GetBasicDataTypeFromRow(data.Rows[0], true));
+        }
+
+        [Fact]
+        public void DisposedMessagePagesLeaveTheRegisterLimitsEvent()
+        {
+            int Handlers() => ((System.Delegate)typeof(DgvCellUpdateRuleHandler).GetField("RegisterLimitsChanged", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))?.GetInvocationList().Length ?? 0;
+            int before = Handlers();
+            new UserControlSendMessage().Dispose();
+            new UserControlReceiveMessage().Dispose();
+            Assert.Equal(before, Handlers());
         }
 
         [Fact]
