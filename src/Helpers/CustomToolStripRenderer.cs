@@ -42,17 +42,15 @@ namespace PlcConfigurationTool.Helpers
                 // 根据按钮状态设置背景色
                 if (button.Pressed)
                 {
-                    // These brushes are not disposed, so each repaint leaves a GDI brush for the
-                    // finalizer to free.
-                    e.Graphics.FillRectangle(new SolidBrush(UIHelper.选中背景), bounds);
+                    using (var brush = new SolidBrush(UIHelper.选中背景)) e.Graphics.FillRectangle(brush, bounds);
                 }
                 else if (button.Selected)
                 {
-                    e.Graphics.FillRectangle(new SolidBrush(UIHelper.选中背景), bounds);
+                    using (var brush = new SolidBrush(UIHelper.选中背景)) e.Graphics.FillRectangle(brush, bounds);
                 }
                 else
                 {
-                    e.Graphics.FillRectangle(new SolidBrush(UIHelper.正常按钮), bounds);
+                    using (var brush = new SolidBrush(UIHelper.正常按钮)) e.Graphics.FillRectangle(brush, bounds);
                 }
             }
             else
@@ -73,15 +71,15 @@ namespace PlcConfigurationTool.Helpers
                 // 根据状态设置背景色
                 if (button.Pressed || button.DropDown.Visible)
                 {
-                    e.Graphics.FillRectangle(new SolidBrush(UIHelper.选中背景), bounds);
+                    using (var brush = new SolidBrush(UIHelper.选中背景)) e.Graphics.FillRectangle(brush, bounds);
                 }
                 else if (button.Selected)
                 {
-                    e.Graphics.FillRectangle(new SolidBrush(UIHelper.选中背景), bounds);
+                    using (var brush = new SolidBrush(UIHelper.选中背景)) e.Graphics.FillRectangle(brush, bounds);
                 }
                 else
                 {
-                    e.Graphics.FillRectangle(new SolidBrush(UIHelper.正常按钮), bounds);
+                    using (var brush = new SolidBrush(UIHelper.正常按钮)) e.Graphics.FillRectangle(brush, bounds);
                 }
             }
             else

@@ -43,7 +43,7 @@ namespace PlcConfigurationTool.Helpers
                         svg.Load(stream);
 
                         // 创建SkiaSharp位图
-                        var skBitmap = new SkiaSharp.SKBitmap(width, height, false);
+                        using var skBitmap = new SkiaSharp.SKBitmap(width, height, false);
                         using (var canvas = new SkiaSharp.SKCanvas(skBitmap))
                         {
                             canvas.Clear(SkiaSharp.SKColors.Transparent);
@@ -63,9 +63,8 @@ namespace PlcConfigurationTool.Helpers
                             if (color.HasValue)
                             {
                                 // Using SrcIn with the given colour keeps the SVG's alpha and
-                                // replaces every visible pixel with that single colour. This paint
-                                // and skBitmap are never disposed.
-                                var paint = new SkiaSharp.SKPaint
+                                // replaces every visible pixel with that single colour.
+                                using var paint = new SkiaSharp.SKPaint
                                 {
                                     ColorFilter = SkiaSharp.SKColorFilter.CreateBlendMode(
                                         new SkiaSharp.SKColor(color.Value.R, color.Value.G, color.Value.B, color.Value.A),
@@ -83,10 +82,11 @@ namespace PlcConfigurationTool.Helpers
                         using (var image = SkiaSharp.SKImage.FromBitmap(skBitmap))
                         using (var encoded = image.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
                         using (var pngStream = encoded.AsStream())
+                        using (var decoded = new Bitmap(pngStream))
                         {
-                            // The image is passed through PNG encoding so that the Bitmap owns its
-                            // pixels and does not depend on the Skia buffer.
-                            var result = new Bitmap(pngStream);
+                            // The image is passed through PNG encoding and copied, so that the Bitmap
+                            // owns its pixels and depends on neither the Skia buffer nor the stream.
+                            var result = new Bitmap(decoded);
 
                             // 缓存结果
                             _cache[cacheKey] = result;
@@ -136,7 +136,7 @@ namespace PlcConfigurationTool.Helpers
                         svg.Load(stream);
 
                         // 创建SkiaSharp位图
-                        var skBitmap = new SkiaSharp.SKBitmap(size, size, false);
+                        using var skBitmap = new SkiaSharp.SKBitmap(size, size, false);
                         using (var canvas = new SkiaSharp.SKCanvas(skBitmap))
                         {
                             canvas.Clear(SkiaSharp.SKColors.Transparent);
@@ -200,8 +200,10 @@ namespace PlcConfigurationTool.Helpers
             using (var image = SkiaSharp.SKImage.FromBitmap(skBitmap))
             using (var encoded = image.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
             using (var pngStream = encoded.AsStream())
+            using (var decoded = new Bitmap(pngStream))
             {
-                var result = new Bitmap(pngStream);
+                // 复制一份，位图不依赖已释放的流
+                var result = new Bitmap(decoded);
 
                 //限制缓存大小
                 if (_cache.Count > 100)
@@ -235,9 +237,9 @@ namespace PlcConfigurationTool.Helpers
                 float fontSize = Math.Max(8, size / 8);
                 using (Font font = new Font("Arial", fontSize))
                 using (Brush brush = new SolidBrush(Color.Red))
+                using (StringFormat format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
                 {
-                    g.DrawString("❌", font, brush, new RectangleF(0, 0, size, size),
-                        new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center });
+                    g.DrawString("❌", font, brush, new RectangleF(0, 0, size, size), format);
                 }
             }
             return icon;

@@ -72,7 +72,7 @@ namespace PlcConfigurationTool.Helpers
                 Console.WriteLine($"前50个字符: {xmlContent.Substring(0, Math.Min(50, xmlContent.Length))}");
 
                 // 清除可能的BOM和不可见字符
-                xmlContent = xmlContent.TrimStart('\uFEFF', '\uFFFE'); // 移除BOM
+                xmlContent = xmlContent.TrimStart('\uFEFF', '\uFFFE').TrimStart(); // 移除BOM和开头的空白
 
                 if (string.IsNullOrWhiteSpace(xmlContent))
                 {
@@ -82,8 +82,7 @@ namespace PlcConfigurationTool.Helpers
                 // 确保有XML声明
                 if (!xmlContent.TrimStart().StartsWith("<?xml"))
                 {
-                    // Only prepended when missing. A file whose declaration follows whitespace is
-                    // left alone, because the check trims first.
+                    // Only prepended when missing.
                     xmlContent = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" + xmlContent.TrimStart();
                 }
 
@@ -132,7 +131,7 @@ namespace PlcConfigurationTool.Helpers
                                 $"错误类型: {ex.GetType().Name}\n\n" +
                                 "确保翻译文件格式正确，包含有效的XML内容。";
 
-
+                MessageBox.Show(errorMsg, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Console.WriteLine($"详细错误: {ex}");
             }
         }
