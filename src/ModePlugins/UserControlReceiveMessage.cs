@@ -70,7 +70,7 @@ namespace PlcConfigurationTool.ModePlugins
             // This list becomes the frame's Data and also the row's Tag, so both point at the same
             // list.
             List<BasicDataType> data = new List<BasicDataType>();
-            // Default ID 0x4D2 is 1234, inside the 0x000 to 0x7FF range the frame ID column
+            // Default ID 0x4D2 is 1234, inside the 0x000 to 0x1FFFFFFF range the frame ID column
             // accepts.
             RxFrame newRxFrame = new RxFrame("接收报文数据", 0x4D2u, EnumFrameFormat.Standard, data);
             _rxFrames.Add(newRxFrame);
@@ -142,7 +142,7 @@ namespace PlcConfigurationTool.ModePlugins
                 row.Cells["colDataSource"].Value = "固定数据";
             }
             // 数据值
-            row.Cells["colDataValue"].Value = data.DataValue.ToString();
+            row.Cells["colDataValue"].Value = "0x" + data.DataValue.ToString("X");
             // 寄存器类型
             row.Cells["colRegType"].Value = "保持寄存器";
             if (data.RegisterType == EnumRegisterType.InputRegister)
@@ -205,18 +205,18 @@ namespace PlcConfigurationTool.ModePlugins
             {
                 //列序号    验证规则
                 { 1, Tools.NameRule(null) },     //报文名
-                { 2, Tools.RangeHexRule(0x000, 0x7FF, Tools.FrameIdFormatter) },     //帧ID 0x7FF (11bit标准帧, 29bit扩展帧)
+                { 2, Tools.RangeHexRule(0x000, 0x1FFFFFFF, Tools.FrameIdFormatter) },     //帧ID 0x1FFFFFFF (11bit标准帧, 29bit扩展帧)
             };
             // DgvRxFrameData
             ValidationRules["DgvRxFrameData"] = new Dictionary<int, ValidationRule>
             {
                 //列序号    验证规则
                 { 1, Tools.NameRule(null) },     //变量名
-                { 3, Tools.RangeRule(1, 8, Tools.FrameIdFormatter) },      //操作长度
-                { 4, Tools.RangeRule(1, 64, Tools.FrameIdFormatter) },     //位偏移量
+                { 3, Tools.RangeRule(1, 8, Tools.NumberFormatter) },      //操作长度
+                { 4, Tools.RangeRule(0, 63, Tools.NumberFormatter) },     //位偏移量
                 { 6, Tools.RangeHexRule(0x00, 0xFF, Tools.FrameIdFormatter) },    //数据值
-                { 9, Tools.RangeRule(1, 0xFF, Tools.FrameIdFormatter) },            //从站号
-                { 10, Tools.RangeRule(1, 0xfffd, Tools.FrameIdFormatter) }            //Modbus地址
+                { 9, Tools.RangeRule(1, 0xFF, Tools.NumberFormatter) },            //从站号
+                { 10, Tools.RangeRule(1, 0xfffd, Tools.NumberFormatter) }            //Modbus地址
             };
         }
 
@@ -430,9 +430,10 @@ namespace PlcConfigurationTool.ModePlugins
                 // 使用规则自带的验证方法
                 if (!rule.Validator(e.FormattedValue))
                 {
-                    // Returns without setting IsVerify, so a failed value is not written to the
-                    // model.
+                    // Cancels without setting IsVerify, so a failed value is not written to the
+                    // model and stays in the cell until corrected.
                     cell.ErrorText = rule.ErrorMessage;
+                    e.Cancel = true;
                     return;
                 }
                 cell.ErrorText = string.Empty;
@@ -514,7 +515,13 @@ namespace PlcConfigurationTool.ModePlugins
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                // 表格与接收帧列表不一致时按列表重建表格
+                Console.WriteLine($"添加/删除数据错误: {ex.Message}");
+                DgvRxFrame.Rows.Clear();
+                _rxFrames.ForEach(frame => AddRxFrameToDgv(DgvRxFrame, frame));
+            }
         }
 
         #endregion
@@ -559,7 +566,7 @@ namespace PlcConfigurationTool.ModePlugins
             if (row == null) return null;
             // Combo text is matched exactly; any other text falls to the else branch, e.g. any
             // unit but "Byte" becomes Bit. Convert.ToByte throws on text that is not a number from
-            // 0 to 255.
+            // 0 to 255; the data value is read as hex.
             return new BasicDataType
             {
                 // 接收数据变量名
@@ -572,8 +579,8 @@ namespace PlcConfigurationTool.ModePlugins
                 Offset = Convert.ToByte(row.Cells["colOffset"].Value),
                 // 数据源 Modbus - 接收到数据变化后更新，仅仅用于调试 / 固定数据 - 则忽略接收到的报文该变量数据，始终赋予一个固定值
                 DataSource = row.Cells["colDataSource"].Value.ToString() == "固定数据" ? EnumDataSource.FixedData : EnumDataSource.Modbus,
-                // 数据值 0~255
-                DataValue = Convert.ToByte(row.Cells["colDataValue"].Value),
+                // 数据值 0~255（十六进制）
+                DataValue = Convert.ToByte(row.Cells["colDataValue"].Value.ToString().Replace("0x", ""), 16),
                 // 寄存器类型 保持寄存器／输入寄存器
                 RegisterType = row.Cells["colRegType"].Value.ToString() == "输入寄存器" ? EnumRegisterType.InputRegister : EnumRegisterType.HoldingRegister,
                 // 数据类型 - Modbus字节序 大端模式、小端模式

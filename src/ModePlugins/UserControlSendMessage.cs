@@ -149,7 +149,7 @@ namespace PlcConfigurationTool.ModePlugins
                 row.Cells["colDataSource"].Value = "固定数据";
             }
 
-            row.Cells["colDataValue"].Value = data.DataValue.ToString();
+            row.Cells["colDataValue"].Value = "0x" + data.DataValue.ToString("X");
 
             row.Cells["colRegType"].Value = "保持寄存器";
             if (data.RegisterType == EnumRegisterType.InputRegister)
@@ -284,11 +284,11 @@ namespace PlcConfigurationTool.ModePlugins
                 {1, Tools.NameRule(null)}, // 变量名称
             
                 // 数字范围验证
-                {3, Tools.RangeRule(1,  8, Tools.FrameIdFormatter)}, // 操作长度
-                {4, Tools.RangeRule(1, 64,  Tools.FrameIdFormatter)}, // 偏移量
+                {3, Tools.RangeRule(1,  8, Tools.NumberFormatter)}, // 操作长度
+                {4, Tools.RangeRule(0, 63,  Tools.NumberFormatter)}, // 偏移量
                 {6, Tools.RangeHexRule(0, 0xFF, Tools.FrameIdFormatter)}, // 数据值
-                {9, Tools.RangeRule(1, 255, Tools.FrameIdFormatter)}, // 从站号
-                {10, Tools.RangeRule(1, 0xFFFD, Tools.FrameIdFormatter)}, // Modbus地址
+                {9, Tools.RangeRule(1, 255, Tools.NumberFormatter)}, // 从站号
+                {10, Tools.RangeRule(1, 0xFFFD, Tools.NumberFormatter)}, // Modbus地址
             };
         }
 
@@ -368,7 +368,7 @@ namespace PlcConfigurationTool.ModePlugins
 
         /// <summary>
         /// Each cell is read back through the same texts AddDgvRow writes. Convert.ToByte throws
-        /// for values above 255.
+        /// for values above 255; the data value is read as hex.
         /// </summary>
         private BasicDataType GetBasicDataTypeFromRow(DataGridViewRow row)
         {
@@ -381,7 +381,7 @@ namespace PlcConfigurationTool.ModePlugins
                 OperationLength = Convert.ToByte(row.Cells["colOpLength"].Value),
                 Offset = Convert.ToByte(row.Cells["colOffset"].Value),
                 DataSource = row.Cells["colDataSource"].Value.ToString() == "固定数据" ? EnumDataSource.FixedData : EnumDataSource.Modbus,
-                DataValue = Convert.ToByte(row.Cells["colDataValue"].Value),
+                DataValue = Convert.ToByte(row.Cells["colDataValue"].Value.ToString().Replace("0x", ""), 16),
                 RegisterType = row.Cells["colRegType"].Value.ToString() == "输入寄存器" ? EnumRegisterType.InputRegister : EnumRegisterType.HoldingRegister,
                 Endianness = row.Cells["colByteOrder"].Value.ToString() == "大端" ? EnumByteOrder.BigEndian : EnumByteOrder.LittleEndian,
                 SlaveId = Convert.ToByte(row.Cells["colSlaveID"].Value),
@@ -536,9 +536,8 @@ namespace PlcConfigurationTool.ModePlugins
                 }
             }
 
-            // A failing validator sets ErrorText without cancelling, so the edited value still
-            // leaves the cell. A non-empty ErrorText here is the only thing that keeps that value
-            // out of _txFrames.
+            // A failing validator sets ErrorText and cancels, so the edited value stays in the
+            // cell until corrected, and a non-empty ErrorText here keeps it out of _txFrames.
             if (!string.IsNullOrEmpty(cell.ErrorText))
             {
                 Console.WriteLine($"{dgv.Name}单元格 [{e.RowIndex}, {e.ColumnIndex}] 存在错误 无法更新数据");
@@ -600,6 +599,7 @@ namespace PlcConfigurationTool.ModePlugins
                 {
                     // 设置错误信息并取消事件
                     cell.ErrorText = rule.ErrorMessage;
+                    e.Cancel = true;
                     return;
                 }
                 else
@@ -682,9 +682,12 @@ namespace PlcConfigurationTool.ModePlugins
 
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                // 表格与发送报文列表不一致时按列表重建表格
+                Console.WriteLine($"添加/删除数据错误: {ex.Message}");
+                DgvTxFrame.Rows.Clear();
+                _txFrames.ForEach(frame => AddTxFrameToDgv(DgvTxFrame, frame));
             }
         }
 
