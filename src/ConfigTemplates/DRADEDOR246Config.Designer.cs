@@ -39,7 +39,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 {
 
                     byte[] StatusHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSTATUS, OperationType.Read, i);
-                    byte[] Status = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(StatusHead, !false, true), !false, true);
+                    byte[] Status = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(StatusHead, true, true), true, true);
 
                     byte[] retu1 = await this.SendCommand(Status);
 
@@ -89,7 +89,7 @@ namespace PlcConfigurationTool.ConfigTemplates
 
                 //操作Router模块
                 byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANROUTER, OperationType.Read);
-                byte[] Router = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(RouterHead, !false, true), !false, true);
+                byte[] Router = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(RouterHead, true, true), true, true);
                 byte[] retu14 = await SendCommand(Router);
                 if (retu14[Router.Length + 2] != 0x0a) return false; //检验通讯有效性
                 byte[] touter = retu14.Skip(Router.Length + 3).Take(2 * ChannelCount).ToArray(); //取出转发数据
@@ -103,7 +103,7 @@ namespace PlcConfigurationTool.ConfigTemplates
 
                     //操作Param模块
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Read, i);
-                    byte[] Param = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(ParamHead, !false, true), !false, true);
+                    byte[] Param = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(ParamHead, true, true), true, true);
                     byte[] retu1 = await SendCommand(Param);
                     if (retu1[Param.Length + 2] != 0x0a) return false;//检验通讯有效性
                     backupMap[i].CanConfig.SetValue(retu1.Skip(Param.Length + 3).ToArray());
@@ -117,7 +117,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                     for (byte j = 0; j < backupMap[i].CanConfig.CanFilterNum; j++)
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Read, i, j);
-                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(FilterHead, !false, true), !false, true);
+                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(FilterHead, true, true), true, true);
                         byte[] retu12 = await SendCommand(Filter);
                         if (retu12[Filter.Length + 2] != 0x0a) return false;
 
@@ -132,7 +132,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                     for (byte j = 0; j < backupMap[i].CanConfig.CanMapNum; j++)
                     {
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Read, i, j);
-                        byte[] Map = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(MapHead, !false, true), !false, true);
+                        byte[] Map = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(MapHead, true, true), true, true);
                         byte[] retu13 = await SendCommand(Map);
                         if (retu13[Map.Length + 2] != 0x0a) return false;
 
@@ -185,14 +185,14 @@ namespace PlcConfigurationTool.ConfigTemplates
 
 
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Write, i);
-                    byte[] Param = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(ParamHead.Concat(info.CanConfig.ToBytes()).ToArray(), !false, true), !false, true);
+                    byte[] Param = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(ParamHead.Concat(info.CanConfig.ToBytes()).ToArray(), true, true), true, true);
                     byte[] retu1 = await SendCommand(Param);
                     if (retu1.Last() != 0x0a) return false;
                     //操作Filter模块
                     for (byte j = 0; j < info.CanConfig.CanFilterNum; j++)
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Write, i, j);
-                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(FilterHead.Concat(info.IdFilters[j].ToBytes()).ToArray(), !false, true), !false, true);
+                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(FilterHead.Concat(info.IdFilters[j].ToBytes()).ToArray(), true, true), true, true);
                         byte[] retu12 = await SendCommand(Filter);
                         if (retu12.Last() != 0x0a) return false;
                     }
@@ -200,7 +200,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                     for (byte j = 0; j < info.CanConfig.CanMapNum; j++)
                     {
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Write, i, j);
-                        byte[] Map = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), !false, true), !false, true);
+                        byte[] Map = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), true, true), true, true);
                         byte[] retu13 = await SendCommand(Map);
                         if (retu13.Last() != 0x0a) return false;
                     }
@@ -213,7 +213,7 @@ namespace PlcConfigurationTool.ConfigTemplates
 
                 //操作Router模块
                 byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANROUTER, OperationType.Write);
-                byte[] Router = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(RouterHead.Concat(touter).ToArray(), !false, true), !false, true);
+                byte[] Router = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(RouterHead.Concat(touter).ToArray(), true, true), true, true);
                 byte[] retu14 = await SendCommand(Router);
 
                 if (retu14.Last() == 0x0a) { this.Pbr.PerformStep(); return true; }
@@ -229,7 +229,7 @@ namespace PlcConfigurationTool.ConfigTemplates
 
                 //保存所有配置
                 byte[] SetHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSET, OperationType.Null, 0x01, 0x01); //保存后重启动
-                byte[] Set = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(SetHead, !false, true), true, true);
+                byte[] Set = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(SetHead, true, true), true, true);
                 byte[] retul = await SendCommand(Set);
 
                 byte[] retu = retul.Take(Set.Length + 3).ToArray();
@@ -247,7 +247,7 @@ namespace PlcConfigurationTool.ConfigTemplates
             {
                 this.RefreshPbr(3);
                 byte[] SetHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSET, OperationType.Null, 0x01, 0x02); //恢复后重启动
-                byte[] Set = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(SetHead, !false, true), !false, true);
+                byte[] Set = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(SetHead, true, true), true, true);
                 this.Pbr.PerformStep();
                 byte[] retul = await SendCommand(Set);
                 this.Pbr.PerformStep();

@@ -43,7 +43,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 {
 
                     byte[] StatusHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSTATUS, OperationType.Read, i);
-                    byte[] Status = CanCommandGenerator.InsertLengthBytes(StatusHead, !false, true);
+                    byte[] Status = CanCommandGenerator.InsertLengthBytes(StatusHead, true, true);
 
                     byte[] retu1 = await this.SendCommand(Status);
                     BusStatusInfo busStatus = new BusStatusInfo();
@@ -67,13 +67,13 @@ namespace PlcConfigurationTool.ConfigTemplates
 
                 byte[] IPADHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.IPAD, OperationType.Null, 0x01, 0x02);
                 IEnumerable<byte> ipad = obj.ToBytes().Concat(System.Text.Encoding.ASCII.GetBytes(CanCommandType.IPAD.ToString()));
-                byte[] IPAD = CanCommandGenerator.InsertLengthBytes(IPADHead.Concat(ipad).ToArray(), !false, true);
+                byte[] IPAD = CanCommandGenerator.InsertLengthBytes(IPADHead.Concat(ipad).ToArray(), true, true);
                 byte[] Re = await this.SendCommand(IPAD);
                 this.Pbr.PerformStep();
                 if (Re.Last() != 0x0a) { return false; }
                 //复位
                 byte[] RESETHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.RESET, OperationType.Null);
-                byte[] RESET = CanCommandGenerator.InsertLengthBytes(RESETHead, !false, true);
+                byte[] RESET = CanCommandGenerator.InsertLengthBytes(RESETHead, true, true);
                 this.AddTxLog(RESET);
                 await TcpComm.Instance().SendCommandWR(RESET);
                 LogWarning("设备重启中...");
@@ -100,7 +100,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] read = await this.SendCommand(start);
 
                 byte[] IPADHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.IPADR, OperationType.Null);
-                byte[] IPADR = CanCommandGenerator.InsertLengthBytes(IPADHead, !false, true);
+                byte[] IPADR = CanCommandGenerator.InsertLengthBytes(IPADHead, true, true);
                 byte[] Re = await this.SendCommand(IPADR);
                 if (Re.Last() != 0xaa) { Console.WriteLine("IP读取失败"); return false; }
 
@@ -158,7 +158,7 @@ namespace PlcConfigurationTool.ConfigTemplates
 
                 //操作Router模块
                 byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANROUTER, OperationType.Read);
-                byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead, !false, true);
+                byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead, true, true);
                 byte[] retu14 = await this.SendCommand(Router);
                 touter = retu14.Skip(RouterHead.Length + 5).Take(2 * ChannelCount).ToArray();
                 this.Pbr.PerformStep();
@@ -170,7 +170,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                     CANGenericInfoClass info = CConfig[i].CanInfo;
 
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Read, i);
-                    byte[] Param = CanCommandGenerator.InsertLengthBytes(ParamHead, !false, true);
+                    byte[] Param = CanCommandGenerator.InsertLengthBytes(ParamHead, true, true);
                     byte[] retu1 = await this.SendCommand(Param);
                     info.CanConfig.SetValue(retu1.Skip(ParamHead.Length + 5).ToArray());
                     //清空[i]第一级数据
@@ -183,7 +183,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                     for (byte j = 0; j < info.CanConfig.CanFilterNum; j++)
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Read, i, j);
-                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(FilterHead, !false, true);
+                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(FilterHead, true, true);
                         byte[] retu12 = await this.SendCommand(Filter);
 
                         IdFilter filter = new IdFilter();
@@ -196,7 +196,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                     for (byte j = 0; j < info.CanConfig.CanMapNum; j++)
                     {
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Read, i, j);
-                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(MapHead, !false, true);
+                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(MapHead, true, true);
                         byte[] retu13 = await this.SendCommand(Filter);
 
                         IdRemap remap = new IdRemap();
@@ -236,14 +236,14 @@ namespace PlcConfigurationTool.ConfigTemplates
                     if (!CConfig[i].CbxRemapCheck) info.CanConfig.CanMapNum = 0;
 
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Write, i);
-                    byte[] Param = CanCommandGenerator.InsertLengthBytes(ParamHead.Concat(info.CanConfig.ToBytes()).ToArray(), !false, true);
+                    byte[] Param = CanCommandGenerator.InsertLengthBytes(ParamHead.Concat(info.CanConfig.ToBytes()).ToArray(), true, true);
                     byte[] retu1 = await this.SendCommand(Param);
                     if (retu1.Last() != 0x0a) return false;
                     //操作Filter模块
                     for (byte j = 0; j < info.CanConfig.CanFilterNum; j++)
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Write, i, j);
-                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(FilterHead.Concat(info.IdFilters[j].ToBytes()).ToArray(), !false, true);
+                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(FilterHead.Concat(info.IdFilters[j].ToBytes()).ToArray(), true, true);
                         byte[] retu12 = await this.SendCommand(Filter);
                         if (retu12.Last() != 0x0a) return false;
                     }
@@ -251,7 +251,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                     for (byte j = 0; j < info.CanConfig.CanMapNum; j++)
                     {
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Write, i, j);
-                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), !false, true);
+                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), true, true);
                         byte[] retu13 = await this.SendCommand(Filter);
                         if (retu13.Last() != 0x0a) return false;
                     }
@@ -264,7 +264,7 @@ namespace PlcConfigurationTool.ConfigTemplates
 
                 //操作Router模块
                 byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANROUTER, OperationType.Write);
-                byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead.Concat(touter).ToArray(), !false, true);
+                byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead.Concat(touter).ToArray(), true, true);
                 byte[] retu14 = await this.SendCommand(Router);
 
                 if (retu14.Last() == 0x0a) Console.WriteLine("成功");
@@ -304,7 +304,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 this.RefreshPbr(3);
 
                 byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSET, OperationType.Null, 0x01, 0x02); //恢复后重启动
-                byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead, !false, true);
+                byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead, true, true);
 
                 this.Pbr.PerformStep();
                 byte[] retu14 = await this.SendCommand(Router);
