@@ -156,7 +156,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
         {
             // One step per channel plus one after RefreshUi. For example, 2 channels give 3 steps.
             // Exceptions from SendCommand or SetValue propagate to the caller.
-            RefreshPbr((int)ChannelCount + 1);
+            RefreshPbr(ChannelCount + 1);
             byte[] TcpSlave = ProtocolHelper.BuildModbusTcpCommand(OperationType.Read);
             byte[] TS = await SendCommand(TcpSlave);
             // Modbus replies carry their payload from offset 19. For example, a 30-byte reply
@@ -229,7 +229,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
         /// <returns></returns>
         protected override async Task<bool> DownloadConfig()
         {
-            RefreshPbr((int)ChannelCount + 3);
+            RefreshPbr(ChannelCount + 3);
             byte[] data = ProtocolHelper.BuildStopRunningCommand();
             byte[] rec = await SendCommand(data);
             // This is the only reply checked before the writes. If the stop command's reply does

@@ -142,7 +142,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
                     EnumModbus.EnumCanType Type = Tools.GetValueFromDescription<EnumModbus.EnumCanType>(PlcConfigurationTool.Helpers.UIHelper.TranslateToChinese(selctCanType));
                     // Any CAN type whose enum value is nonzero counts as FD, and the data rows
                     // below are built with that flag.
-                    IsFD = (byte)Type !=  0;
+                    IsFD = Type != EnumModbus.EnumCanType.CAN;
                     if (selectedRow.Tag is List<CanDataMapConfig> _DataMapConfig)
                     {
                         foreach (CanDataMapConfig _Data in _DataMapConfig)
@@ -326,7 +326,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
                     if (!string.IsNullOrEmpty(newValue))
                     {
                         EnumModbus.EnumCanType Type = Tools.GetValueFromDescription<EnumModbus.EnumCanType>(PlcConfigurationTool.Helpers.UIHelper.TranslateToChinese(newValue));
-                        IsFD = (byte)Type != 0;
+                        IsFD = Type != EnumModbus.EnumCanType.CAN;
                     }
                 }
                 catch (Exception ex)

@@ -220,10 +220,10 @@ namespace PlcConfigurationTool.ModePlugins
             // Substring(2) drops the first two characters. This assumes each text starts with a
             // two-character prefix like the "0x" that the defaults and SetBaudRateParameters
             // write.
-            uint BRP_Value  = Convert.ToUInt32((string)BRP.Text.Substring(2), 16);
-            uint TBS1_Value = Convert.ToUInt32((string)TBS1.Text.Substring(2), 16);
-            uint TBS2_Value = Convert.ToUInt32((string)TBS2.Text.Substring(2), 16);
-            uint TSJW_Value = Convert.ToUInt32((string)TSJW.Text.Substring(2), 16);
+            uint BRP_Value  = Convert.ToUInt32(BRP.Text.Substring(2), 16);
+            uint TBS1_Value = Convert.ToUInt32(TBS1.Text.Substring(2), 16);
+            uint TBS2_Value = Convert.ToUInt32(TBS2.Text.Substring(2), 16);
+            uint TSJW_Value = Convert.ToUInt32(TSJW.Text.Substring(2), 16);
             #endregion
 
             #region 合并参数
