@@ -97,7 +97,7 @@ namespace PlcConfigurationTool.ConfigTemplates
             {
                 byte[] start = new byte[] { 0x06, 0x03, 0x44, 0x44, 0x01, 0x55 };
                 //IP读取前的动作
-                byte[] read = await this.SendCommand(start);
+                await this.SendCommand(start);
 
                 byte[] IPADHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.IPADR, OperationType.Null);
                 byte[] IPADR = CanCommandGenerator.InsertLengthBytes(IPADHead, true, true);

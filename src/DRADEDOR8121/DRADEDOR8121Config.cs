@@ -538,13 +538,10 @@ namespace PlcConfigurationTool.DRADEDOR8121
             // This prefixes one byte holding the total packet length, counting that byte itself.
             // For example, 5 data bytes give a 6-byte packet starting with 0x06. A length above
             // 255 keeps only its low byte.
-            int originalLength = data.Length;
             int newLength = data.Length + 1;
             byte[] newPacket = new byte[newLength];
-            byte[] length = new byte[1];
-            length[0] = (byte)newLength;
-            Array.Copy(length, 0, newPacket, 0, length.Length);
-            Array.Copy(data, 0, newPacket, length.Length, originalLength);
+            newPacket[0] = (byte)newLength;
+            Array.Copy(data, 0, newPacket, 1, data.Length);
             return newPacket;
         }
         protected override void Dispose(bool disposing)

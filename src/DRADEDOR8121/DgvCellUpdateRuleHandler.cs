@@ -379,10 +379,9 @@ public static class DgvCellUpdateRuleHandler
             modbusAddrCell.Tag = Tools.RangeRule(minAddress, 65535L, Tools.NumberFormatter);
             uint lowerBound = Math.Min(minAddress, (ushort)65535);
             uint upperBound = Math.Max(minAddress, (ushort)65535);
-            uint address = currentAddress;
             // An address outside the range is replaced by the type's minimum. For example, 5 with
             // a holding register minimum of 40001 becomes 40001.
-            if (address < lowerBound || address > upperBound)
+            if (currentAddress < lowerBound || currentAddress > upperBound)
             {
                 modbusAddrCell.Value = minAddress;
             }

@@ -65,25 +65,20 @@ namespace PlcConfigurationTool.DRADEDOR8121
             // 设置各个单元格的值
             row.Cells["colFrameID"].Value = "0x" + frame.CanID.ToString("X");
             //设置帧格式
-            var tempDes0 = Tools.GetEnumDescription((EnumModbus.EnumFrameFormat)frame.IDE);
             // The translated text must be one of the combo column's items, or the grid raises a
             // DataError for the cell.
-            row.Cells["colOriginalType"].Value = UIHelper.TranslateToEnglish(tempDes0);
+            row.Cells["colOriginalType"].Value = UIHelper.TranslateToEnglish(Tools.GetEnumDescription((EnumModbus.EnumFrameFormat)frame.IDE));
             //设置远程帧类型
-            var tempDes1 = Tools.GetEnumDescription((EnumModbus.EnumFrameType)frame.RTR);
-            row.Cells["colRemoteFrame"].Value = UIHelper.TranslateToEnglish(tempDes1);
+            row.Cells["colRemoteFrame"].Value = UIHelper.TranslateToEnglish(Tools.GetEnumDescription((EnumModbus.EnumFrameType)frame.RTR));
             //设置CAN类型
-            var tempDes2 = Tools.GetEnumDescription((EnumModbus.EnumCanType)frame.FD);
-            row.Cells["colCANType"].Value = UIHelper.TranslateToEnglish(tempDes2);
+            row.Cells["colCANType"].Value = UIHelper.TranslateToEnglish(Tools.GetEnumDescription((EnumModbus.EnumCanType)frame.FD));
             //设置数据长度
             row.Cells["colDataLength"].Value = frame.CanLen.ToString();
             //设置触发帧ID
             row.Cells["colTriggerID"].Value = "0x" + frame.TrigerCanID.ToString("X");
             //设置触发模式
-            var tempDes4 = Tools.GetEnumDescription((EnumModbus.EnumTriggerMode)frame.TrigerMode);
-            row.Cells["colTriggerMode"].Value = UIHelper.TranslateToEnglish(tempDes4);
-            var tempDes5 = Tools.GetEnumDescription((EnumModbus.EnumFrameFormat)frame.TrigerCanType);
-            row.Cells["colTriggerType"].Value = UIHelper.TranslateToEnglish(tempDes5);
+            row.Cells["colTriggerMode"].Value = UIHelper.TranslateToEnglish(Tools.GetEnumDescription((EnumModbus.EnumTriggerMode)frame.TrigerMode));
+            row.Cells["colTriggerType"].Value = UIHelper.TranslateToEnglish(Tools.GetEnumDescription((EnumModbus.EnumFrameFormat)frame.TrigerCanType));
             //设置周期时间
             row.Cells["colCycleTime"].Value = frame.CycleTimes.ToString();
             //设置禁止时间
@@ -173,8 +168,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
             //设置帧ID
             row.Cells["colFrameID"].Value = "0x" + frame.CanID.ToString("X");
             //设置帧格式
-            var tempDes0 = Tools.GetEnumDescription((EnumModbus.EnumFrameFormat)frame.CanType);
-            row.Cells["colOriginalType"].Value = UIHelper.TranslateToEnglish(tempDes0);
+            row.Cells["colOriginalType"].Value = UIHelper.TranslateToEnglish(Tools.GetEnumDescription((EnumModbus.EnumFrameFormat)frame.CanType));
             row.Tag = frame.Data;
             //应用所有规则
             DgvCellUpdateRuleHandler.ApplyAllRulesToRow(row, false);
@@ -217,8 +211,6 @@ namespace PlcConfigurationTool.DRADEDOR8121
             // 禁用自动生成列
             DgvFrameData.AutoGenerateColumns = false;
             DgvFrameData.AllowUserToOrderColumns = false;
-            // This list is not used by any column below; the length is free text.
-            string[] opLengths = { "1", "2", "4" };
             var columns = new List<DataGridViewColumn>
             {
                 Tools.CreateIndexColumn(),
@@ -288,18 +280,14 @@ namespace PlcConfigurationTool.DRADEDOR8121
             // 设置各个单元格的值
             row.Cells["colOpLength"].Value = data.CanLen.ToString();
             row.Cells["colOffset"].Value = data.CanOffSet.ToString();
-            var tempDes = Tools.GetEnumDescription((EnumModbus.EnumUnitType)data.Mode);
-            row.Cells["colOpUnit"].Value = UIHelper.TranslateToEnglish(tempDes);
+            row.Cells["colOpUnit"].Value = UIHelper.TranslateToEnglish(Tools.GetEnumDescription((EnumModbus.EnumUnitType)data.Mode));
             if (isSend)
             {
-                var tempDes0 = Tools.GetEnumDescription((EnumModbus.EnumDataSource)data.ValueSrc);
-                row.Cells["colDataSource"].Value = UIHelper.TranslateToEnglish(tempDes0);
+                row.Cells["colDataSource"].Value = UIHelper.TranslateToEnglish(Tools.GetEnumDescription((EnumModbus.EnumDataSource)data.ValueSrc));
                 row.Cells["colDataValue"].Value = "0x" + data.Value.ToString("X");
             }
-            var tempDes1 = Tools.GetEnumDescription((EnumModbus.EnumRegisterType)data.RegType);
-            row.Cells["colRegType"].Value = UIHelper.TranslateToEnglish(tempDes1);
-            var tempDes2 = Tools.GetEnumDescription((EnumModbus.EnumByteOrder)data.BigMode);
-            row.Cells["colByteOrder"].Value = UIHelper.TranslateToEnglish(tempDes2);
+            row.Cells["colRegType"].Value = UIHelper.TranslateToEnglish(Tools.GetEnumDescription((EnumModbus.EnumRegisterType)data.RegType));
+            row.Cells["colByteOrder"].Value = UIHelper.TranslateToEnglish(Tools.GetEnumDescription((EnumModbus.EnumByteOrder)data.BigMode));
             row.Cells["colModbusAddr"].Value = data.ModbusAddr.ToString();
             //应用所有规则
             DgvCellUpdateRuleHandler.ApplyAllRulesToRow(row, isFD);

@@ -222,7 +222,6 @@ namespace PlcConfigurationTool.DRADEDOR8121
 
             //格式化当前值
             ValidationRule rule = null;
-            string name = dataGridView.Name;
             // 优先级1: 检查特定列的规则
             if (ValidationRules.TryGetValue(dataGridView.Name, out var columnRules) &&
                 columnRules.TryGetValue(e.ColumnIndex, out rule))
@@ -384,7 +383,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
             try
             {
                 // 按钮 
-                if (dataGridView.Columns[e.ColumnIndex] is DataGridViewButtonColumn button
+                if (dataGridView.Columns[e.ColumnIndex] is DataGridViewButtonColumn
                      && dataGridView.Columns[e.ColumnIndex].Name == "colAddData")
                 {
                     // Validation is suppressed while the new row is filled in, so its default
@@ -400,7 +399,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
                     allowCellValueChanged = true;
                 }
                 // 删除按钮
-                else if (dataGridView.Columns[e.ColumnIndex] is DataGridViewButtonColumn deleteButton
+                else if (dataGridView.Columns[e.ColumnIndex] is DataGridViewButtonColumn
                     && dataGridView.Columns[e.ColumnIndex].Name == "colDelete")
                 {
                     // The model entry is removed only when the grid row was actually deleted,

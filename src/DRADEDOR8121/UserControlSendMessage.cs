@@ -196,7 +196,6 @@ namespace PlcConfigurationTool.DRADEDOR8121
             // Mono在写入单元格值之前触发CellValidated：先写入编辑后的值
             if (Cell.IsInEditMode) Cell.Value = Cell.EditedFormattedValue;
             ValidationRule rule = null;
-            String gridName = Grid.Name;
             // The empty body is intended: TryGetValue already fills rule, and the Tag rule is used
             // only when the table has no entry for the column.
             if (ValidationRules.TryGetValue(Grid.Name, out var rules) && rules.TryGetValue(e.ColumnIndex, out rule))

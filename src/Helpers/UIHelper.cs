@@ -628,7 +628,6 @@ namespace PlcConfigurationTool.Helpers
 
             // 保存当前选择，翻译后恢复
             int selectedIndex = comboBox.SelectedIndex;
-            object selectedItemObj = comboBox.SelectedItem;
 
             for (int i = 0; i < comboBox.Items.Count; i++)
             {

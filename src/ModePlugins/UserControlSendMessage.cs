@@ -101,9 +101,8 @@ namespace PlcConfigurationTool.ModePlugins
                 DataGridViewRow selectedRow = DgvTxFrame.SelectedRows[0];
                 // The row index equals the frame's position in _txFrames, because both share one
                 // order.
-                int TxFrameIndex = selectedRow.Index;
                 // 时刻记录发送报文选项卡中发送数据列表的索引
-                TxSeletcIndex = TxFrameIndex;
+                TxSeletcIndex = selectedRow.Index;
 
                 // The Tag holds the frame's Data list set in AddTxFrameToDgv.
                 var DataList = selectedRow.Tag as List<BasicDataType>;
