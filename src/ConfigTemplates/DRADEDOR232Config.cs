@@ -188,7 +188,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] retu14 = await SendCommand(Router);
                 // The status byte sits Router.Length + 3 bytes into the reply. Anything other than
                 // 0x0A aborts the whole upload.
-                if (retu14[Router.Length + 3] != 0x0A) return false;
+                if (retu14[Router.Length + 3] != (byte)CommandStatus.Success) return false;
                 // The router table is 2 bytes per channel. With 4 channels that is 8 bytes, and
                 // channel i's word is at offset 2*i.
                 byte[] touter = retu14.Skip(RouterHead.Length + 5).Take(2 * ChannelCount).ToArray();
@@ -199,7 +199,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Read, i);
                     byte[] Param = CanCommandGenerator.InsertLengthBytes(ParamHead, true, true);
                     byte[] retu1 = await SendCommand(Param);
-                    if (retu1[Param.Length + 3] != 0x0A) return false;
+                    if (retu1[Param.Length + 3] != (byte)CommandStatus.Success) return false;
                     backupMap[i].CanConfig.SetValue(retu1.Skip(ParamHead.Length + 5).ToArray());
                     backupMap[i].IdFilters.Clear();
                     // The checkboxes follow the counts read from the device.
@@ -210,7 +210,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Read, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(FilterHead, true, true);
                         byte[] retu12 = await SendCommand(Filter);
-                        if (retu12[Filter.Length + 3] != 0x0A) return false;
+                        if (retu12[Filter.Length + 3] != (byte)CommandStatus.Success) return false;
                         IdFilter filter = new IdFilter();
                         byte[] d = retu12.Skip(FilterHead.Length + 5).ToArray();
                         filter.SetValue(d);
@@ -222,7 +222,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Read, i, j);
                         byte[] Map = CanCommandGenerator.InsertLengthBytes(MapHead, true, true);
                         byte[] retu13 = await SendCommand(Map);
-                        if (retu13[Map.Length + 3] != 0x0A) return false;
+                        if (retu13[Map.Length + 3] != (byte)CommandStatus.Success) return false;
                         IdRemap remap = new IdRemap();
                         remap.SetValue(retu13.Skip(MapHead.Length + 5).ToArray());
                         backupMap[i].IdRemaps.Add(remap);
@@ -266,7 +266,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Write, i);
                     byte[] Param = CanCommandGenerator.InsertLengthBytes(ParamHead.Concat(info.CanConfig.ToBytes()).ToArray(), true, true);
                     byte[] retu1 = await SendCommand(Param);
-                    if (retu1.Last() != 0x0A) return false;
+                    if (retu1.Last() != (byte)CommandStatus.Success) return false;
                     // IdFilters must hold at least CanFilterNum entries. Otherwise the indexer
                     // throws and the catch returns false.
                     for (byte j = 0; j < info.CanConfig.CanFilterNum; j++)
@@ -274,14 +274,14 @@ namespace PlcConfigurationTool.ConfigTemplates
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Write, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(FilterHead.Concat(info.IdFilters[j].ToBytes()).ToArray(), true, true);
                         byte[] retu12 = await SendCommand(Filter);
-                        if (retu12.Last() != 0x0A) return false;
+                        if (retu12.Last() != (byte)CommandStatus.Success) return false;
                     }
                     for (byte j = 0; j < info.CanConfig.CanMapNum; j++)
                     {
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Write, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), true, true);
                         byte[] retu13 = await SendCommand(Filter);
-                        if (retu13.Last() != 0x0A) return false;
+                        if (retu13.Last() != (byte)CommandStatus.Success) return false;
                     }
                     // Forwarding words are collected into touter and sent once, after all channels
                     // are written.
@@ -294,7 +294,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                     byte[] retu14 = await SendCommand(Router);
                     // Channels already written are not rolled back if this or any earlier step
                     // fails.
-                    if (retu14.Last() == 0x0A) { Pbr.PerformStep(); return true; }
+                    if (retu14.Last() == (byte)CommandStatus.Success) { Pbr.PerformStep(); return true; }
                     else return false;
                 }
             }
@@ -319,7 +319,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] retu = retu1.Take(Set.Length + 7).ToArray();
                 // RefreshPbr is not called here, so this step advances whatever bar range was last
                 // set.
-                if (retu.Last() == 0x0A) { Pbr.PerformStep(); Console.WriteLine("保存配置成功"); return true; }
+                if (retu.Last() == (byte)CommandStatus.Success) { Pbr.PerformStep(); Console.WriteLine("保存配置成功"); return true; }
                 else { Console.WriteLine("保存配置失败"); return false; }
             }
             catch { return false; }
@@ -337,7 +337,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 Pbr.PerformStep();
                 byte[] retu14 = await SendCommand(Router);
                 Pbr.PerformStep();
-                if (retu14.Last() == 0x0A) { Pbr.PerformStep(); Console.WriteLine("恢复默认配置成功"); return true; }
+                if (retu14.Last() == (byte)CommandStatus.Success) { Pbr.PerformStep(); Console.WriteLine("恢复默认配置成功"); return true; }
                 else { Console.WriteLine("恢复默认配置失败"); return false; }
             }
             catch { return false; }

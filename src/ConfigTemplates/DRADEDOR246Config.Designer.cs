@@ -91,7 +91,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANROUTER, OperationType.Read);
                 byte[] Router = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(RouterHead, true, true), true, true);
                 byte[] retu14 = await SendCommand(Router);
-                if (retu14[Router.Length + 2] != 0x0a) return false; //检验通讯有效性
+                if (retu14[Router.Length + 2] != (byte)CommandStatus.Success) return false; //检验通讯有效性
                 byte[] touter = retu14.Skip(Router.Length + 3).Take(2 * ChannelCount).ToArray(); //取出转发数据
                 this.Pbr.PerformStep();
 
@@ -105,7 +105,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Read, i);
                     byte[] Param = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(ParamHead, true, true), true, true);
                     byte[] retu1 = await SendCommand(Param);
-                    if (retu1[Param.Length + 2] != 0x0a) return false;//检验通讯有效性
+                    if (retu1[Param.Length + 2] != (byte)CommandStatus.Success) return false;//检验通讯有效性
                     backupMap[i].CanConfig.SetValue(retu1.Skip(Param.Length + 3).ToArray());
                     //清空[i]第一级数据
                     backupMap[i].IdFilters.Clear();
@@ -119,7 +119,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Read, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(FilterHead, true, true), true, true);
                         byte[] retu12 = await SendCommand(Filter);
-                        if (retu12[Filter.Length + 2] != 0x0a) return false;
+                        if (retu12[Filter.Length + 2] != (byte)CommandStatus.Success) return false;
 
 
                         IdFilter filter = new IdFilter();
@@ -134,7 +134,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Read, i, j);
                         byte[] Map = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(MapHead, true, true), true, true);
                         byte[] retu13 = await SendCommand(Map);
-                        if (retu13[Map.Length + 2] != 0x0a) return false;
+                        if (retu13[Map.Length + 2] != (byte)CommandStatus.Success) return false;
 
                         IdRemap remap = new IdRemap();
                         remap.SetValue(retu13.Skip(Map.Length + 3).ToArray());
@@ -187,14 +187,14 @@ namespace PlcConfigurationTool.ConfigTemplates
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Write, i);
                     byte[] Param = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(ParamHead.Concat(info.CanConfig.ToBytes()).ToArray(), true, true), true, true);
                     byte[] retu1 = await SendCommand(Param);
-                    if (retu1.Last() != 0x0a) return false;
+                    if (retu1.Last() != (byte)CommandStatus.Success) return false;
                     //操作Filter模块
                     for (byte j = 0; j < info.CanConfig.CanFilterNum; j++)
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Write, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(FilterHead.Concat(info.IdFilters[j].ToBytes()).ToArray(), true, true), true, true);
                         byte[] retu12 = await SendCommand(Filter);
-                        if (retu12.Last() != 0x0a) return false;
+                        if (retu12.Last() != (byte)CommandStatus.Success) return false;
                     }
                     //操作Map模块
                     for (byte j = 0; j < info.CanConfig.CanMapNum; j++)
@@ -202,7 +202,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Write, i, j);
                         byte[] Map = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), true, true), true, true);
                         byte[] retu13 = await SendCommand(Map);
-                        if (retu13.Last() != 0x0a) return false;
+                        if (retu13.Last() != (byte)CommandStatus.Success) return false;
                     }
 
                     Tools.WriteUInt16(info.DataForwarding, touter, ref offset, EnumByteOrder.LitEndian);
@@ -216,7 +216,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] Router = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(RouterHead.Concat(touter).ToArray(), true, true), true, true);
                 byte[] retu14 = await SendCommand(Router);
 
-                if (retu14.Last() == 0x0a) { this.Pbr.PerformStep(); return true; }
+                if (retu14.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); return true; }
                 return false;
             }
             catch { return false; }
@@ -233,7 +233,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] retul = await SendCommand(Set);
 
                 byte[] retu = retul.Take(Set.Length + 3).ToArray();
-                if (retu.Last() == 0x0a) { this.Pbr.PerformStep(); Console.WriteLine("保存配置成功"); return true; }
+                if (retu.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); Console.WriteLine("保存配置成功"); return true; }
                 Console.WriteLine("保存配置失败");
                 return false;
             }
@@ -252,7 +252,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] retul = await SendCommand(Set);
                 this.Pbr.PerformStep();
                 byte[] retu = retul.Take(Set.Length + 3).ToArray();
-                if (retu.Last() == 0x0a) { this.Pbr.PerformStep(); Console.WriteLine("恢复默认配置成功"); return true; }
+                if (retu.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); Console.WriteLine("恢复默认配置成功"); return true; }
                 Console.WriteLine("恢复默认配置失败");
                 return false;
             }

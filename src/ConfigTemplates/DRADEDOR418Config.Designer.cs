@@ -70,7 +70,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] IPAD = CanCommandGenerator.InsertLengthBytes(IPADHead.Concat(ipad).ToArray(), true, true);
                 byte[] Re = await this.SendCommand(IPAD);
                 this.Pbr.PerformStep();
-                if (Re.Last() != 0x0a) { return false; }
+                if (Re.Last() != (byte)CommandStatus.Success) { return false; }
                 //复位
                 byte[] RESETHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.RESET, OperationType.Null);
                 byte[] RESET = CanCommandGenerator.InsertLengthBytes(RESETHead, true, true);
@@ -238,14 +238,14 @@ namespace PlcConfigurationTool.ConfigTemplates
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Write, i);
                     byte[] Param = CanCommandGenerator.InsertLengthBytes(ParamHead.Concat(info.CanConfig.ToBytes()).ToArray(), true, true);
                     byte[] retu1 = await this.SendCommand(Param);
-                    if (retu1.Last() != 0x0a) return false;
+                    if (retu1.Last() != (byte)CommandStatus.Success) return false;
                     //操作Filter模块
                     for (byte j = 0; j < info.CanConfig.CanFilterNum; j++)
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Write, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(FilterHead.Concat(info.IdFilters[j].ToBytes()).ToArray(), true, true);
                         byte[] retu12 = await this.SendCommand(Filter);
-                        if (retu12.Last() != 0x0a) return false;
+                        if (retu12.Last() != (byte)CommandStatus.Success) return false;
                     }
                     //操作Map模块
                     for (byte j = 0; j < info.CanConfig.CanMapNum; j++)
@@ -253,7 +253,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Write, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), true, true);
                         byte[] retu13 = await this.SendCommand(Filter);
-                        if (retu13.Last() != 0x0a) return false;
+                        if (retu13.Last() != (byte)CommandStatus.Success) return false;
                     }
 
                     Tools.WriteUInt16(info.DataForwarding, touter, ref offset, EnumByteOrder.LitEndian);
@@ -267,7 +267,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead.Concat(touter).ToArray(), true, true);
                 byte[] retu14 = await this.SendCommand(Router);
 
-                if (retu14.Last() == 0x0a) Console.WriteLine("成功");
+                if (retu14.Last() == (byte)CommandStatus.Success) Console.WriteLine("成功");
                 else { Console.WriteLine("失败"); return false; }
 
                 this.Pbr.PerformStep();
@@ -287,7 +287,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] retu1 = await this.SendCommand(Set);
 
                 byte[] retu = retu1.Take(Set.Length + 3 + 4).ToArray();
-                if (retu.Last() == 0x0a) { this.Pbr.PerformStep(); Console.WriteLine("保存配置成功"); return true; }
+                if (retu.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); Console.WriteLine("保存配置成功"); return true; }
                 Console.WriteLine("保存配置失败");
                 return false;
             }
@@ -310,7 +310,7 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] retu14 = await this.SendCommand(Router);
                 this.Pbr.PerformStep();
 
-                if (retu14.Last() == 0x0a) { this.Pbr.PerformStep(); Console.WriteLine("恢复默认配置成功"); return true; }
+                if (retu14.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); Console.WriteLine("恢复默认配置成功"); return true; }
                 Console.WriteLine("恢复默认配置失败");
                 return false;
             }

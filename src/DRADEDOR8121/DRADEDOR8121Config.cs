@@ -235,7 +235,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
             // This is the only reply checked before the writes. If the stop command's reply does
             // not end in 0x0a, nothing is written. An empty reply makes Last() throw, and that
             // propagates because this method has no try.
-            if (rec.Last() != 0x0a) return false;
+            if (rec.Last() != (byte)CommandStatus.Success) return false;
             else
             {
                 Pbr.PerformStep();
@@ -304,7 +304,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
             {
                 byte[] data = ProtocolHelper.BuildSaveCommand();
                 byte[] rec = await SendCommand(data);
-                if (rec.Last() == 0x0a)
+                if (rec.Last() == (byte)CommandStatus.Success)
                 {
                     Pbr.PerformStep();
                     Console.WriteLine("保存配置成功");
@@ -334,7 +334,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
                 Pbr.PerformStep();
                 byte[] rec = await SendCommand(data);
                 Pbr.PerformStep();
-                if (rec.Last() == 0x0a)
+                if (rec.Last() == (byte)CommandStatus.Success)
                 {
                     Pbr.PerformStep();
                     Console.WriteLine("恢复默认配置成功");

@@ -106,21 +106,21 @@ namespace PlcConfigurationTool.DRADEDOR8121
             byte[] configData = config?.ToBytes();
             // Channel 0 with sub-function 1 selects this block; RTU and address use 2 and 3 the
             // same way.
-            return BuildCommandPacket(EnumCmd.Modbus, operation, 0, 1, null, configData);
+            return BuildCommandPacket(EnumCmd.Modbus, operation, 0, (byte)ModbusType.ModbusTcpSlave, null, configData);
         }
 
 
         public static byte[] BuildModbusRtuCommand(OperationType operation, ModbusRtuSlaveConfig config = null)
         {
             byte[] configData = config?.ToBytes();
-            return BuildCommandPacket(EnumCmd.Modbus, operation, 0,2, null, configData);
+            return BuildCommandPacket(EnumCmd.Modbus, operation, 0, (byte)ModbusType.ModbusRtuSlave, null, configData);
         }
 
 
         public static byte[] BuildModbusAddressCommand(OperationType operation, ModbusAddressConfig config = null)
         {
             byte[] configData = config?.ToBytes();
-            return BuildCommandPacket(EnumCmd.Modbus, operation, 0, 3, null, configData);
+            return BuildCommandPacket(EnumCmd.Modbus, operation, 0, (byte)ModbusType.ModbusAddress, null, configData);
         }
 
         /// <summary>

@@ -221,20 +221,20 @@ namespace PlcConfigurationTool.ModePlugins
         {
             switch (modeIndex)
             {
-                case 0:
+                case (int)EnumModbusMode.ModbusRTUMaster:
                     // Row numbers match the layout grid: 1 mode, 2 to 5 serial, 6 slave ID, 7
                     // termination, 8 to 10 slave IP, port and number, 11 to 12 port and number.
                     // Mode 0 leaves out the slave ID row, and mode values outside 0 to 3 keep the
                     // current layout.
                     Tools.SetRowVisibility(TabModbus, new int[] { 1, 2, 3, 4, 5, 7 }, 50);
                     break;
-                case 1:
+                case (int)EnumModbusMode.ModbusRTUSlave:
                     Tools.SetRowVisibility(TabModbus, new int[] { 1, 2, 3, 4, 5, 6, 7 }, 50);
                     break;
-                case 2:
+                case (int)EnumModbusMode.ModbusTCPMaster:
                     Tools.SetRowVisibility(TabModbus, new int[] { 1, 8, 9, 10 }, 50);
                     break;
-                case 3:
+                case (int)EnumModbusMode.ModbusTCPSlave:
                     Tools.SetRowVisibility(TabModbus, new int[] { 1, 11, 12 }, 50);
                     break;
             }
