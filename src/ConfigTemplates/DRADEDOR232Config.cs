@@ -64,10 +64,10 @@ namespace PlcConfigurationTool.ConfigTemplates
                 {
                     byte[] StatusHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSTATUS, OperationType.Read, i);
                     byte[] Status = CanCommandGenerator.InsertLengthBytes(StatusHead, true, true);
-                    byte[] retu1 = await SendCommand(Status);
+                    byte[] statusReply = await SendCommand(Status);
                     BusStatusInfo busStatus = new BusStatusInfo();
                     // The status payload starts 5 bytes past the command head in the reply.
-                    busStatus.SetValue(retu1.Skip(StatusHead.Length + 5).ToArray());
+                    busStatus.SetValue(statusReply.Skip(StatusHead.Length + 5).ToArray());
                     CConfig[i].CanInfo.BusStatusInfo = busStatus;
                     CConfig[i].RefreshUiWithCanStatus();
 
@@ -185,22 +185,22 @@ namespace PlcConfigurationTool.ConfigTemplates
                 RefreshPbr(ChannelCount + 1);
                 byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANROUTER, OperationType.Read);
                 byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead, true, true);
-                byte[] retu14 = await SendCommand(Router);
+                byte[] routerReply = await SendCommand(Router);
                 // The status byte sits Router.Length + 3 bytes into the reply. Anything other than
                 // 0x0A aborts the whole upload.
-                if (retu14[Router.Length + 3] != (byte)CommandStatus.Success) return false;
+                if (routerReply[Router.Length + 3] != (byte)CommandStatus.Success) return false;
                 // The router table is 2 bytes per channel. With 4 channels that is 8 bytes, and
                 // channel i's word is at offset 2*i.
-                byte[] touter = retu14.Skip(RouterHead.Length + 5).Take(2 * ChannelCount).ToArray();
+                byte[] forwarding = routerReply.Skip(RouterHead.Length + 5).Take(2 * ChannelCount).ToArray();
                 Pbr.PerformStep();
                 for (byte i = 0; i < ChannelCount; i++)
                 {
                     backupMap[i] = new CANGenericInfoClass();
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Read, i);
                     byte[] Param = CanCommandGenerator.InsertLengthBytes(ParamHead, true, true);
-                    byte[] retu1 = await SendCommand(Param);
-                    if (retu1[Param.Length + 3] != (byte)CommandStatus.Success) return false;
-                    backupMap[i].CanConfig.SetValue(retu1.Skip(ParamHead.Length + 5).ToArray());
+                    byte[] paramReply = await SendCommand(Param);
+                    if (paramReply[Param.Length + 3] != (byte)CommandStatus.Success) return false;
+                    backupMap[i].CanConfig.SetValue(paramReply.Skip(ParamHead.Length + 5).ToArray());
                     backupMap[i].IdFilters.Clear();
                     // The checkboxes follow the counts read from the device.
                     CConfig[i].CbxFilterCheck = backupMap[i].CanConfig.CanFilterNum > 0;
@@ -209,11 +209,10 @@ namespace PlcConfigurationTool.ConfigTemplates
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Read, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(FilterHead, true, true);
-                        byte[] retu12 = await SendCommand(Filter);
-                        if (retu12[Filter.Length + 3] != (byte)CommandStatus.Success) return false;
+                        byte[] filterReply = await SendCommand(Filter);
+                        if (filterReply[Filter.Length + 3] != (byte)CommandStatus.Success) return false;
                         IdFilter filter = new IdFilter();
-                        byte[] d = retu12.Skip(FilterHead.Length + 5).ToArray();
-                        filter.SetValue(d);
+                        filter.SetValue(filterReply.Skip(FilterHead.Length + 5).ToArray());
                         backupMap[i].IdFilters.Add(filter);
                     }
                     backupMap[i].IdRemaps.Clear();
@@ -221,14 +220,14 @@ namespace PlcConfigurationTool.ConfigTemplates
                     {
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Read, i, j);
                         byte[] Map = CanCommandGenerator.InsertLengthBytes(MapHead, true, true);
-                        byte[] retu13 = await SendCommand(Map);
-                        if (retu13[Map.Length + 3] != (byte)CommandStatus.Success) return false;
+                        byte[] mapReply = await SendCommand(Map);
+                        if (mapReply[Map.Length + 3] != (byte)CommandStatus.Success) return false;
                         IdRemap remap = new IdRemap();
-                        remap.SetValue(retu13.Skip(MapHead.Length + 5).ToArray());
+                        remap.SetValue(mapReply.Skip(MapHead.Length + 5).ToArray());
                         backupMap[i].IdRemaps.Add(remap);
                     }
-                    // Takes the next little-endian 16-bit word from touter, in channel order.
-                    backupMap[i].DataForwarding = Tools.ReadUInt16(touter, ref offset, EnumByteOrder.LitEndian);
+                    // Takes the next little-endian 16-bit word from forwarding, in channel order.
+                    backupMap[i].DataForwarding = Tools.ReadUInt16(forwarding, ref offset, EnumByteOrder.LitEndian);
                     Pbr.PerformStep();
                 }                //更新
                 foreach (var it in backupMap)
@@ -251,7 +250,7 @@ namespace PlcConfigurationTool.ConfigTemplates
         {
             try
             {
-                byte[] touter = new byte[2 * ChannelCount];
+                byte[] forwarding = new byte[2 * ChannelCount];
                 int offset = 0;
                 RefreshPbr(ChannelCount + 1);
                 for (byte i = 0; i < ChannelCount; i++)
@@ -265,36 +264,36 @@ namespace PlcConfigurationTool.ConfigTemplates
                     if (!CConfig[i].CbxRemapCheck) info.CanConfig.CanMapNum = 0;
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Write, i);
                     byte[] Param = CanCommandGenerator.InsertLengthBytes(ParamHead.Concat(info.CanConfig.ToBytes()).ToArray(), true, true);
-                    byte[] retu1 = await SendCommand(Param);
-                    if (retu1.Last() != (byte)CommandStatus.Success) return false;
+                    byte[] paramReply = await SendCommand(Param);
+                    if (paramReply.Last() != (byte)CommandStatus.Success) return false;
                     // IdFilters must hold at least CanFilterNum entries. Otherwise the indexer
                     // throws and the catch returns false.
                     for (byte j = 0; j < info.CanConfig.CanFilterNum; j++)
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Write, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(FilterHead.Concat(info.IdFilters[j].ToBytes()).ToArray(), true, true);
-                        byte[] retu12 = await SendCommand(Filter);
-                        if (retu12.Last() != (byte)CommandStatus.Success) return false;
+                        byte[] filterReply = await SendCommand(Filter);
+                        if (filterReply.Last() != (byte)CommandStatus.Success) return false;
                     }
                     for (byte j = 0; j < info.CanConfig.CanMapNum; j++)
                     {
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Write, i, j);
-                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), true, true);
-                        byte[] retu13 = await SendCommand(Filter);
-                        if (retu13.Last() != (byte)CommandStatus.Success) return false;
+                        byte[] Map = CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), true, true);
+                        byte[] mapReply = await SendCommand(Map);
+                        if (mapReply.Last() != (byte)CommandStatus.Success) return false;
                     }
-                    // Forwarding words are collected into touter and sent once, after all channels
+                    // The forwarding words are collected and sent once, after all channels
                     // are written.
-                    Tools.WriteUInt16(info.DataForwarding, touter, ref offset, EnumByteOrder.LitEndian);
+                    Tools.WriteUInt16(info.DataForwarding, forwarding, ref offset, EnumByteOrder.LitEndian);
                     Pbr.PerformStep();
                 }
                 {
                     byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANROUTER, OperationType.Write);
-                    byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead.Concat(touter).ToArray(), true, true);
-                    byte[] retu14 = await SendCommand(Router);
+                    byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead.Concat(forwarding).ToArray(), true, true);
+                    byte[] routerReply = await SendCommand(Router);
                     // Channels already written are not rolled back if this or any earlier step
                     // fails.
-                    if (retu14.Last() == (byte)CommandStatus.Success) { Pbr.PerformStep(); return true; }
+                    if (routerReply.Last() == (byte)CommandStatus.Success) { Pbr.PerformStep(); return true; }
                     else return false;
                 }
             }
@@ -312,14 +311,14 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] SetHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSET, OperationType.Null, 0x01, 0x01);
                 byte[] Set = CanCommandGenerator.InsertLengthBytes(SetHead, true, true);
 
-                byte[] retu1 = await SendCommand(Set);
+                byte[] setReply = await SendCommand(Set);
                 // Only the first Set.Length + 7 bytes are kept, so the status checked is byte
                 // Set.Length + 6. For a 10-byte command that is byte 16; trailing bytes are
                 // ignored.
-                byte[] retu = retu1.Take(Set.Length + 7).ToArray();
+                byte[] replyHead = setReply.Take(Set.Length + 7).ToArray();
                 // RefreshPbr is not called here, so this step advances whatever bar range was last
                 // set.
-                if (retu.Last() == (byte)CommandStatus.Success) { Pbr.PerformStep(); Console.WriteLine("保存配置成功"); return true; }
+                if (replyHead.Last() == (byte)CommandStatus.Success) { Pbr.PerformStep(); Console.WriteLine("保存配置成功"); return true; }
                 else { Console.WriteLine("保存配置失败"); return false; }
             }
             catch { return false; }
@@ -332,12 +331,12 @@ namespace PlcConfigurationTool.ConfigTemplates
             try
             {
                 RefreshPbr(3);
-                byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSET, OperationType.Null, 0x01, 0x02);
-                byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead, true, true);
+                byte[] SetHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSET, OperationType.Null, 0x01, 0x02);
+                byte[] Set = CanCommandGenerator.InsertLengthBytes(SetHead, true, true);
                 Pbr.PerformStep();
-                byte[] retu14 = await SendCommand(Router);
+                byte[] setReply = await SendCommand(Set);
                 Pbr.PerformStep();
-                if (retu14.Last() == (byte)CommandStatus.Success) { Pbr.PerformStep(); Console.WriteLine("恢复默认配置成功"); return true; }
+                if (setReply.Last() == (byte)CommandStatus.Success) { Pbr.PerformStep(); Console.WriteLine("恢复默认配置成功"); return true; }
                 else { Console.WriteLine("恢复默认配置失败"); return false; }
             }
             catch { return false; }

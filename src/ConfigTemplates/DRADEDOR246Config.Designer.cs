@@ -12,18 +12,18 @@ namespace PlcConfigurationTool.ConfigTemplates
         {
             InitializeComponent();
 
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.GGCAN246Config_FormClosing);
-            this.Load += new System.EventHandler(GGCAN246Config_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.DRADEDOR246Config_FormClosing);
+            this.Load += new System.EventHandler(DRADEDOR246Config_Load);
             this.SysTime.Tick += new System.EventHandler(this.SysTime_Tick);
         }
 
-        private void GGCAN246Config_Load(object sender, System.EventArgs e)
+        private void DRADEDOR246Config_Load(object sender, System.EventArgs e)
         {
             SerialComm.Instance().Configure(this.DevSerialPort);
             SerialComm.Instance().Start();
         }
 
-        private void GGCAN246Config_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
+        private void DRADEDOR246Config_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
             SerialComm.Instance().Stop();
             this.SysTime.Tick -= new System.EventHandler(this.SysTime_Tick);
@@ -41,10 +41,10 @@ namespace PlcConfigurationTool.ConfigTemplates
                     byte[] StatusHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSTATUS, OperationType.Read, i);
                     byte[] Status = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(StatusHead, true, true), true, true);
 
-                    byte[] retu1 = await this.SendCommand(Status);
+                    byte[] statusReply = await this.SendCommand(Status);
 
                     BusStatusInfo busStatus = new BusStatusInfo();
-                    busStatus.SetValue(retu1.Skip(StatusHead.Length + 3 + 2).ToArray()); //ID 1字节 数据长度2字节
+                    busStatus.SetValue(statusReply.Skip(StatusHead.Length + 3 + 2).ToArray()); //ID 1字节 数据长度2字节
                     CConfig[i].CanInfo.BusStatusInfo = busStatus;
                     CConfig[i].RefreshUiWithCanStatus();
                 }
@@ -90,9 +90,9 @@ namespace PlcConfigurationTool.ConfigTemplates
                 //操作Router模块
                 byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANROUTER, OperationType.Read);
                 byte[] Router = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(RouterHead, true, true), true, true);
-                byte[] retu14 = await SendCommand(Router);
-                if (retu14[Router.Length + 2] != (byte)CommandStatus.Success) return false; //检验通讯有效性
-                byte[] touter = retu14.Skip(Router.Length + 3).Take(2 * ChannelCount).ToArray(); //取出转发数据
+                byte[] routerReply = await SendCommand(Router);
+                if (routerReply[Router.Length + 2] != (byte)CommandStatus.Success) return false; //检验通讯有效性
+                byte[] forwarding = routerReply.Skip(Router.Length + 3).Take(2 * ChannelCount).ToArray(); //取出转发数据
                 this.Pbr.PerformStep();
 
 
@@ -104,9 +104,9 @@ namespace PlcConfigurationTool.ConfigTemplates
                     //操作Param模块
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Read, i);
                     byte[] Param = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(ParamHead, true, true), true, true);
-                    byte[] retu1 = await SendCommand(Param);
-                    if (retu1[Param.Length + 2] != (byte)CommandStatus.Success) return false;//检验通讯有效性
-                    backupMap[i].CanConfig.SetValue(retu1.Skip(Param.Length + 3).ToArray());
+                    byte[] paramReply = await SendCommand(Param);
+                    if (paramReply[Param.Length + 2] != (byte)CommandStatus.Success) return false;//检验通讯有效性
+                    backupMap[i].CanConfig.SetValue(paramReply.Skip(Param.Length + 3).ToArray());
                     //清空[i]第一级数据
                     backupMap[i].IdFilters.Clear();
                     //同步界面,选择框的状态应该与实际数量相符
@@ -118,12 +118,12 @@ namespace PlcConfigurationTool.ConfigTemplates
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Read, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(FilterHead, true, true), true, true);
-                        byte[] retu12 = await SendCommand(Filter);
-                        if (retu12[Filter.Length + 2] != (byte)CommandStatus.Success) return false;
+                        byte[] filterReply = await SendCommand(Filter);
+                        if (filterReply[Filter.Length + 2] != (byte)CommandStatus.Success) return false;
 
 
                         IdFilter filter = new IdFilter();
-                        filter.SetValue(retu12.Skip(Filter.Length + 3).ToArray());
+                        filter.SetValue(filterReply.Skip(Filter.Length + 3).ToArray());
                         backupMap[i].IdFilters.Add(filter);
                     }
 
@@ -133,15 +133,15 @@ namespace PlcConfigurationTool.ConfigTemplates
                     {
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Read, i, j);
                         byte[] Map = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(MapHead, true, true), true, true);
-                        byte[] retu13 = await SendCommand(Map);
-                        if (retu13[Map.Length + 2] != (byte)CommandStatus.Success) return false;
+                        byte[] mapReply = await SendCommand(Map);
+                        if (mapReply[Map.Length + 2] != (byte)CommandStatus.Success) return false;
 
                         IdRemap remap = new IdRemap();
-                        remap.SetValue(retu13.Skip(Map.Length + 3).ToArray());
+                        remap.SetValue(mapReply.Skip(Map.Length + 3).ToArray());
                         backupMap[i].IdRemaps.Add(remap);
                     }
 
-                    backupMap[i].DataForwarding = Tools.ReadUInt16(touter, ref offset, EnumByteOrder.LitEndian);
+                    backupMap[i].DataForwarding = Tools.ReadUInt16(forwarding, ref offset, EnumByteOrder.LitEndian);
 
                     this.Pbr.PerformStep();
                 }
@@ -168,7 +168,7 @@ namespace PlcConfigurationTool.ConfigTemplates
         {
             try
             {
-                byte[] touter = new byte[2 * ChannelCount];
+                byte[] forwarding = new byte[2 * ChannelCount];
                 int offset = 0;
                 this.RefreshPbr(ChannelCount + 1);
 
@@ -186,26 +186,26 @@ namespace PlcConfigurationTool.ConfigTemplates
 
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Write, i);
                     byte[] Param = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(ParamHead.Concat(info.CanConfig.ToBytes()).ToArray(), true, true), true, true);
-                    byte[] retu1 = await SendCommand(Param);
-                    if (retu1.Last() != (byte)CommandStatus.Success) return false;
+                    byte[] paramReply = await SendCommand(Param);
+                    if (paramReply.Last() != (byte)CommandStatus.Success) return false;
                     //操作Filter模块
                     for (byte j = 0; j < info.CanConfig.CanFilterNum; j++)
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Write, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(FilterHead.Concat(info.IdFilters[j].ToBytes()).ToArray(), true, true), true, true);
-                        byte[] retu12 = await SendCommand(Filter);
-                        if (retu12.Last() != (byte)CommandStatus.Success) return false;
+                        byte[] filterReply = await SendCommand(Filter);
+                        if (filterReply.Last() != (byte)CommandStatus.Success) return false;
                     }
                     //操作Map模块
                     for (byte j = 0; j < info.CanConfig.CanMapNum; j++)
                     {
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Write, i, j);
                         byte[] Map = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), true, true), true, true);
-                        byte[] retu13 = await SendCommand(Map);
-                        if (retu13.Last() != (byte)CommandStatus.Success) return false;
+                        byte[] mapReply = await SendCommand(Map);
+                        if (mapReply.Last() != (byte)CommandStatus.Success) return false;
                     }
 
-                    Tools.WriteUInt16(info.DataForwarding, touter, ref offset, EnumByteOrder.LitEndian);
+                    Tools.WriteUInt16(info.DataForwarding, forwarding, ref offset, EnumByteOrder.LitEndian);
 
                     this.Pbr.PerformStep();
                 }
@@ -213,10 +213,10 @@ namespace PlcConfigurationTool.ConfigTemplates
 
                 //操作Router模块
                 byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANROUTER, OperationType.Write);
-                byte[] Router = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(RouterHead.Concat(touter).ToArray(), true, true), true, true);
-                byte[] retu14 = await SendCommand(Router);
+                byte[] Router = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(RouterHead.Concat(forwarding).ToArray(), true, true), true, true);
+                byte[] routerReply = await SendCommand(Router);
 
-                if (retu14.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); return true; }
+                if (routerReply.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); return true; }
                 return false;
             }
             catch { return false; }
@@ -230,10 +230,10 @@ namespace PlcConfigurationTool.ConfigTemplates
                 //保存所有配置
                 byte[] SetHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSET, OperationType.Null, 0x01, 0x01); //保存后重启动
                 byte[] Set = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(SetHead, true, true), true, true);
-                byte[] retul = await SendCommand(Set);
+                byte[] setReply = await SendCommand(Set);
 
-                byte[] retu = retul.Take(Set.Length + 3).ToArray();
-                if (retu.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); Console.WriteLine("保存配置成功"); return true; }
+                byte[] replyHead = setReply.Take(Set.Length + 3).ToArray();
+                if (replyHead.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); Console.WriteLine("保存配置成功"); return true; }
                 Console.WriteLine("保存配置失败");
                 return false;
             }
@@ -249,10 +249,10 @@ namespace PlcConfigurationTool.ConfigTemplates
                 byte[] SetHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSET, OperationType.Null, 0x01, 0x02); //恢复后重启动
                 byte[] Set = CanCommandGenerator.InsertLengthBytes(CanCommandGenerator.InsertLengthBytes(SetHead, true, true), true, true);
                 this.Pbr.PerformStep();
-                byte[] retul = await SendCommand(Set);
+                byte[] setReply = await SendCommand(Set);
                 this.Pbr.PerformStep();
-                byte[] retu = retul.Take(Set.Length + 3).ToArray();
-                if (retu.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); Console.WriteLine("恢复默认配置成功"); return true; }
+                byte[] replyHead = setReply.Take(Set.Length + 3).ToArray();
+                if (replyHead.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); Console.WriteLine("恢复默认配置成功"); return true; }
                 Console.WriteLine("恢复默认配置失败");
                 return false;
             }

@@ -45,9 +45,9 @@ namespace PlcConfigurationTool.ConfigTemplates
                     byte[] StatusHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSTATUS, OperationType.Read, i);
                     byte[] Status = CanCommandGenerator.InsertLengthBytes(StatusHead, true, true);
 
-                    byte[] retu1 = await this.SendCommand(Status);
+                    byte[] statusReply = await this.SendCommand(Status);
                     BusStatusInfo busStatus = new BusStatusInfo();
-                    busStatus.SetValue(retu1.Skip(StatusHead.Length + 5).ToArray());
+                    busStatus.SetValue(statusReply.Skip(StatusHead.Length + 5).ToArray());
                     CConfig[i].CanInfo.BusStatusInfo = busStatus;
                     CConfig[i].RefreshUiWithCanStatus();
                 }
@@ -152,15 +152,15 @@ namespace PlcConfigurationTool.ConfigTemplates
         {
             try
             {
-                byte[] touter;
+                byte[] forwarding;
                 int offset = 0;
                 this.RefreshPbr(ChannelCount + 1);
 
                 //操作Router模块
                 byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANROUTER, OperationType.Read);
                 byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead, true, true);
-                byte[] retu14 = await this.SendCommand(Router);
-                touter = retu14.Skip(RouterHead.Length + 5).Take(2 * ChannelCount).ToArray();
+                byte[] routerReply = await this.SendCommand(Router);
+                forwarding = routerReply.Skip(RouterHead.Length + 5).Take(2 * ChannelCount).ToArray();
                 this.Pbr.PerformStep();
 
                 //操作每通道
@@ -171,8 +171,8 @@ namespace PlcConfigurationTool.ConfigTemplates
 
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Read, i);
                     byte[] Param = CanCommandGenerator.InsertLengthBytes(ParamHead, true, true);
-                    byte[] retu1 = await this.SendCommand(Param);
-                    info.CanConfig.SetValue(retu1.Skip(ParamHead.Length + 5).ToArray());
+                    byte[] paramReply = await this.SendCommand(Param);
+                    info.CanConfig.SetValue(paramReply.Skip(ParamHead.Length + 5).ToArray());
                     //清空[i]第一级数据
                     info.IdFilters.Clear();
                     //同步界面,选择框的状态应该与实际数量相符
@@ -184,10 +184,10 @@ namespace PlcConfigurationTool.ConfigTemplates
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Read, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(FilterHead, true, true);
-                        byte[] retu12 = await this.SendCommand(Filter);
+                        byte[] filterReply = await this.SendCommand(Filter);
 
                         IdFilter filter = new IdFilter();
-                        filter.SetValue(retu12.Skip(FilterHead.Length + 5).ToArray()); //5个调头长
+                        filter.SetValue(filterReply.Skip(FilterHead.Length + 5).ToArray()); //5个调头长
                         info.IdFilters.Add(filter);
                     }
 
@@ -196,15 +196,15 @@ namespace PlcConfigurationTool.ConfigTemplates
                     for (byte j = 0; j < info.CanConfig.CanMapNum; j++)
                     {
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Read, i, j);
-                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(MapHead, true, true);
-                        byte[] retu13 = await this.SendCommand(Filter);
+                        byte[] Map = CanCommandGenerator.InsertLengthBytes(MapHead, true, true);
+                        byte[] mapReply = await this.SendCommand(Map);
 
                         IdRemap remap = new IdRemap();
-                        remap.SetValue(retu13.Skip(MapHead.Length + 5).ToArray()); //5个调头长
+                        remap.SetValue(mapReply.Skip(MapHead.Length + 5).ToArray()); //5个调头长
                         info.IdRemaps.Add(remap);
                     }
 
-                    CConfig[i].CanInfo.DataForwarding = Tools.ReadUInt16(touter, ref offset, EnumByteOrder.LitEndian);
+                    CConfig[i].CanInfo.DataForwarding = Tools.ReadUInt16(forwarding, ref offset, EnumByteOrder.LitEndian);
 
                     this.Pbr.PerformStep();
                 }
@@ -222,7 +222,7 @@ namespace PlcConfigurationTool.ConfigTemplates
         {
             try
             {
-                byte[] touter = new byte[2 * ChannelCount];
+                byte[] forwarding = new byte[2 * ChannelCount];
                 int offset = 0;
                 this.RefreshPbr(ChannelCount + 1);
 
@@ -237,26 +237,26 @@ namespace PlcConfigurationTool.ConfigTemplates
 
                     byte[] ParamHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANPARAM, OperationType.Write, i);
                     byte[] Param = CanCommandGenerator.InsertLengthBytes(ParamHead.Concat(info.CanConfig.ToBytes()).ToArray(), true, true);
-                    byte[] retu1 = await this.SendCommand(Param);
-                    if (retu1.Last() != (byte)CommandStatus.Success) return false;
+                    byte[] paramReply = await this.SendCommand(Param);
+                    if (paramReply.Last() != (byte)CommandStatus.Success) return false;
                     //操作Filter模块
                     for (byte j = 0; j < info.CanConfig.CanFilterNum; j++)
                     {
                         byte[] FilterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANFILTER, OperationType.Write, i, j);
                         byte[] Filter = CanCommandGenerator.InsertLengthBytes(FilterHead.Concat(info.IdFilters[j].ToBytes()).ToArray(), true, true);
-                        byte[] retu12 = await this.SendCommand(Filter);
-                        if (retu12.Last() != (byte)CommandStatus.Success) return false;
+                        byte[] filterReply = await this.SendCommand(Filter);
+                        if (filterReply.Last() != (byte)CommandStatus.Success) return false;
                     }
                     //操作Map模块
                     for (byte j = 0; j < info.CanConfig.CanMapNum; j++)
                     {
                         byte[] MapHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANMAP, OperationType.Write, i, j);
-                        byte[] Filter = CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), true, true);
-                        byte[] retu13 = await this.SendCommand(Filter);
-                        if (retu13.Last() != (byte)CommandStatus.Success) return false;
+                        byte[] Map = CanCommandGenerator.InsertLengthBytes(MapHead.Concat(info.IdRemaps[j].ToBytes()).ToArray(), true, true);
+                        byte[] mapReply = await this.SendCommand(Map);
+                        if (mapReply.Last() != (byte)CommandStatus.Success) return false;
                     }
 
-                    Tools.WriteUInt16(info.DataForwarding, touter, ref offset, EnumByteOrder.LitEndian);
+                    Tools.WriteUInt16(info.DataForwarding, forwarding, ref offset, EnumByteOrder.LitEndian);
 
                     this.Pbr.PerformStep();
                 }
@@ -264,10 +264,10 @@ namespace PlcConfigurationTool.ConfigTemplates
 
                 //操作Router模块
                 byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANROUTER, OperationType.Write);
-                byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead.Concat(touter).ToArray(), true, true);
-                byte[] retu14 = await this.SendCommand(Router);
+                byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead.Concat(forwarding).ToArray(), true, true);
+                byte[] routerReply = await this.SendCommand(Router);
 
-                if (retu14.Last() == (byte)CommandStatus.Success) Console.WriteLine("成功");
+                if (routerReply.Last() == (byte)CommandStatus.Success) Console.WriteLine("成功");
                 else { Console.WriteLine("失败"); return false; }
 
                 this.Pbr.PerformStep();
@@ -284,10 +284,10 @@ namespace PlcConfigurationTool.ConfigTemplates
                 //保存所有配置
                 byte[] SetHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSET, OperationType.Null, 0x01, 0x01); //保存后重启动
                 byte[] Set = CanCommandGenerator.InsertLengthBytes(SetHead, true, true);
-                byte[] retu1 = await this.SendCommand(Set);
+                byte[] setReply = await this.SendCommand(Set);
 
-                byte[] retu = retu1.Take(Set.Length + 3 + 4).ToArray();
-                if (retu.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); Console.WriteLine("保存配置成功"); return true; }
+                byte[] replyHead = setReply.Take(Set.Length + 3 + 4).ToArray();
+                if (replyHead.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); Console.WriteLine("保存配置成功"); return true; }
                 Console.WriteLine("保存配置失败");
                 return false;
             }
@@ -303,14 +303,14 @@ namespace PlcConfigurationTool.ConfigTemplates
             {
                 this.RefreshPbr(3);
 
-                byte[] RouterHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSET, OperationType.Null, 0x01, 0x02); //恢复后重启动
-                byte[] Router = CanCommandGenerator.InsertLengthBytes(RouterHead, true, true);
+                byte[] SetHead = CanCommandGenerator.SetUpCommandHead(CanCommandType.CANSET, OperationType.Null, 0x01, 0x02); //恢复后重启动
+                byte[] Set = CanCommandGenerator.InsertLengthBytes(SetHead, true, true);
 
                 this.Pbr.PerformStep();
-                byte[] retu14 = await this.SendCommand(Router);
+                byte[] setReply = await this.SendCommand(Set);
                 this.Pbr.PerformStep();
 
-                if (retu14.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); Console.WriteLine("恢复默认配置成功"); return true; }
+                if (setReply.Last() == (byte)CommandStatus.Success) { this.Pbr.PerformStep(); Console.WriteLine("恢复默认配置成功"); return true; }
                 Console.WriteLine("恢复默认配置失败");
                 return false;
             }

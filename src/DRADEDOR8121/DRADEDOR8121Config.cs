@@ -21,12 +21,12 @@ namespace PlcConfigurationTool.DRADEDOR8121
         private TabPage tpgModbusSet;
         private TabPage tpgCanFdSet;
         private TabPage tpgSend;
-        private TabPage tpgRecive;
+        private TabPage tpgReceive;
         private TabPage tpgStatus;
         private TopAlignedTabControl tacCanSet;
         private TopAlignedTabControl tacSend;
         private TopAlignedTabControl tacRec;
-        private TopAlignedTabControl tacCustomize;
+        private TopAlignedTabControl tacStatus;
         public DeviceConfiguration DevConfig { get; set; } = new DeviceConfiguration();
         private System.ComponentModel.IContainer components = null;
         public DRADEDOR8121Config()
@@ -38,7 +38,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
             InitTopAlignedTabControl(tacCanSet);
             InitTopAlignedTabControl(tacSend);
             InitTopAlignedTabControl(tacRec);
-            InitTopAlignedTabControl(tacCustomize);
+            InitTopAlignedTabControl(tacStatus);
             this.Load += DRADEDOR8121Config_Load;
             this.FormClosing += DRADEDOR8121Config_FormClosing;
             this.SysTime.Tick += SysTime_Tick;
@@ -442,7 +442,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
 </svg>", 32, 32, UIHelper.高亮字));
             imageList.Images.Add("tpgSend", SvgRenderer.RenderSvg(@"<svg t=""1773716110741"" class=""icon"" viewBox=""0 0 1024 1024"" version=""1.1"" xmlns=""http://www.w3.org/2000/svg"" p-id=""5356"" width=""256"" height=""256""><path d=""M880.128 426.666667L512 684.373333 143.872 426.666667H128v469.333333h768V426.666667h-15.872zM810.666667 371.157333V128H213.333333v243.157333l298.666667 209.066667 298.666667-209.066667zM896 298.666667h85.333333v682.666666H42.666667V298.666667h85.333333V42.666667h768v256z"" fill=""#2c2c2c"" p-id=""5357""></path><path d=""M554.666667 341.333333v128h-85.333334V341.333333H384l128-128 128 128z"" fill=""#2c2c2c"" p-id=""5358""></path>
 </svg>", 32, 32, UIHelper.高亮字));
-            imageList.Images.Add("tpgRecive", SvgRenderer.RenderSvg(@"<svg t=""1773716092487"" class=""icon"" viewBox=""0 0 1024 1024"" version=""1.1"" xmlns=""http://www.w3.org/2000/svg"" p-id=""4293"" width=""256"" height=""256""><path d=""M981.333333 298.666667v682.666666H42.666667V298.666667h85.333333V42.666667h768v256h85.333333z m-103.637333 128L512 682.666667l-365.696-256H128v469.333333h768V426.666667h-18.304zM810.666667 369.450667V128H213.333333v241.450667l298.666667 209.066666 298.666667-209.066666z"" fill=""#2c2c2c"" p-id=""4294""></path><path d=""M469.333333 341.333333V213.333333h85.333334v128h85.333333l-128 128-128-128z"" fill=""#2c2c2c"" p-id=""4295""></path>
+            imageList.Images.Add("tpgReceive", SvgRenderer.RenderSvg(@"<svg t=""1773716092487"" class=""icon"" viewBox=""0 0 1024 1024"" version=""1.1"" xmlns=""http://www.w3.org/2000/svg"" p-id=""4293"" width=""256"" height=""256""><path d=""M981.333333 298.666667v682.666666H42.666667V298.666667h85.333333V42.666667h768v256h85.333333z m-103.637333 128L512 682.666667l-365.696-256H128v469.333333h768V426.666667h-18.304zM810.666667 369.450667V128H213.333333v241.450667l298.666667 209.066666 298.666667-209.066666z"" fill=""#2c2c2c"" p-id=""4294""></path><path d=""M469.333333 341.333333V213.333333h85.333334v128h85.333333l-128 128-128-128z"" fill=""#2c2c2c"" p-id=""4295""></path>
 </svg>", 32, 32, UIHelper.高亮字));
             imageList.Images.Add("tpgStatus", SvgRenderer.RenderSvg(@"<svg t=""1773716170493"" class=""icon"" viewBox=""0 0 1024 1024"" version=""1.1"" xmlns=""http://www.w3.org/2000/svg"" p-id=""6986"" width=""256"" height=""256""><path d=""M954.88 237.568c0-60.416-56.832-109.568-126.464-109.568H195.584c-70.144 0-126.464 49.152-126.464 109.568v548.352c0 60.416 56.832 109.568 126.464 109.568h632.832c70.144 0 126.464-49.152 126.464-109.568V237.568z m-803.84-28.16c11.776-10.24 28.16-16.384 45.056-15.872h632.832c34.816 0 63.488 14.336 63.488 44.544v246.784h-50.176l-54.272-47.104c-12.288-10.752-32.256-10.752-44.544 0-3.584 3.072-6.144 6.656-7.68 10.752l-38.912 101.888L604.16 390.144c-7.68-13.312-26.624-18.944-42.496-12.288-7.168 3.072-12.288 8.192-15.36 14.336l-92.16 199.68-101.376-307.2c-4.608-14.336-22.528-23.04-38.912-18.944-8.704 2.048-15.872 7.168-19.456 14.336l-117.76 204.288H133.12V247.808c-1.024-14.336 6.144-28.16 17.92-38.4z m725.504 611.84c-7.68 7.68-31.232 9.728-48.128 9.728H195.584c-16.896 0-32.768-5.632-45.056-15.872s-18.432-24.064-18.432-38.912v-236.544h63.488c11.776 0 23.04-5.632 28.16-15.36l90.112-156.16 104.448 316.416c3.584 11.264 15.36 19.456 28.672 19.968h1.536c12.8 0 24.576-6.656 29.184-17.408L578.56 468.992l95.232 164.864c7.68 13.312 26.624 18.944 42.496 12.288 7.68-3.072 13.312-8.704 15.872-15.872l47.104-122.368 27.136 23.552c6.144 5.12 13.824 8.192 22.528 8.192h62.976v236.544c0 14.336-9.728 40.448-14.336 44.544l-1.024 0.512z"" p-id=""6987"" fill=""#2c2c2c""></path>
 </svg>", 32, 32, UIHelper.高亮字));
@@ -452,7 +452,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
             tpgModbusSet.ImageKey = "tpgModbusSet";
             tpgCanFdSet.ImageKey = "tpgCanFdSet";
             tpgSend.ImageKey = "tpgSend";
-            tpgRecive.ImageKey = "tpgRecive";
+            tpgReceive.ImageKey = "tpgReceive";
             tpgStatus.ImageKey = "tpgStatus";
             // DevConfig is replaced here, so anything assigned to it before Load is discarded.
             // Channels are numbered from 1: i = 0 becomes CAN1.
@@ -490,8 +490,8 @@ namespace PlcConfigurationTool.DRADEDOR8121
                 {
                     Dock = DockStyle.Fill
                 };
-                TabPage tpg_reciveMsg = Tools.GetTabPage($"CAN{can}接收");
-                tpg_reciveMsg.Controls.Add(receive);
+                TabPage tpg_receiveMsg = Tools.GetTabPage($"CAN{can}接收");
+                tpg_receiveMsg.Controls.Add(receive);
                 channel.Receive = receive;
 
                 UserCanChannelStatus status = new UserCanChannelStatus
@@ -509,8 +509,8 @@ namespace PlcConfigurationTool.DRADEDOR8121
                 };
                 tacCanSet.Controls.Add(tpg_canset);
                 tacSend.Controls.Add(tpg_SendMsg);
-                tacRec.Controls.Add(tpg_reciveMsg);
-                tacCustomize.Controls.Add(tpg_status);
+                tacRec.Controls.Add(tpg_receiveMsg);
+                tacStatus.Controls.Add(tpg_status);
             }
             RefreshUi();
         }
@@ -559,14 +559,14 @@ namespace PlcConfigurationTool.DRADEDOR8121
             this.tacCanSet = new PlcConfigurationTool.ModePlugins.TopAlignedTabControl();
             this.tpgSend = new System.Windows.Forms.TabPage();
             this.tacSend = new PlcConfigurationTool.ModePlugins.TopAlignedTabControl();
-            this.tpgRecive = new System.Windows.Forms.TabPage();
+            this.tpgReceive = new System.Windows.Forms.TabPage();
             this.tacRec = new PlcConfigurationTool.ModePlugins.TopAlignedTabControl();
             this.tpgStatus = new System.Windows.Forms.TabPage();
-            this.tacCustomize = new PlcConfigurationTool.ModePlugins.TopAlignedTabControl();
+            this.tacStatus = new PlcConfigurationTool.ModePlugins.TopAlignedTabControl();
             this.LTabPanel.SuspendLayout();
             this.tpgCanFdSet.SuspendLayout();
             this.tpgSend.SuspendLayout();
-            this.tpgRecive.SuspendLayout();
+            this.tpgReceive.SuspendLayout();
             this.tpgStatus.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -575,12 +575,12 @@ namespace PlcConfigurationTool.DRADEDOR8121
             this.LTabPanel.Controls.Add(this.tpgModbusSet);
             this.LTabPanel.Controls.Add(this.tpgCanFdSet);
             this.LTabPanel.Controls.Add(this.tpgSend);
-            this.LTabPanel.Controls.Add(this.tpgRecive);
+            this.LTabPanel.Controls.Add(this.tpgReceive);
             this.LTabPanel.Controls.Add(this.tpgStatus);
             this.LTabPanel.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
             this.LTabPanel.Size = new System.Drawing.Size(1048, 609);
             this.LTabPanel.Controls.SetChildIndex(this.tpgStatus, 0);
-            this.LTabPanel.Controls.SetChildIndex(this.tpgRecive, 0);
+            this.LTabPanel.Controls.SetChildIndex(this.tpgReceive, 0);
             this.LTabPanel.Controls.SetChildIndex(this.tpgSend, 0);
             this.LTabPanel.Controls.SetChildIndex(this.tpgCanFdSet, 0);
             this.LTabPanel.Controls.SetChildIndex(this.tpgModbusSet, 0);
@@ -651,16 +651,16 @@ namespace PlcConfigurationTool.DRADEDOR8121
             this.tacSend.TabBorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(220)))), ((int)(((byte)(220)))), ((int)(((byte)(220)))));
             this.tacSend.TabIndex = 0;
             // 
-            // tpgRecive
+            // tpgReceive
             // 
-            this.tpgRecive.Controls.Add(this.tacRec);
-            this.tpgRecive.Location = new System.Drawing.Point(604, 4);
-            this.tpgRecive.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
-            this.tpgRecive.Name = "tpgRecive";
-            this.tpgRecive.Size = new System.Drawing.Size(279, 417);
-            this.tpgRecive.TabIndex = 13;
-            this.tpgRecive.Text = "接收报文";
-            this.tpgRecive.UseVisualStyleBackColor = true;
+            this.tpgReceive.Controls.Add(this.tacRec);
+            this.tpgReceive.Location = new System.Drawing.Point(604, 4);
+            this.tpgReceive.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
+            this.tpgReceive.Name = "tpgReceive";
+            this.tpgReceive.Size = new System.Drawing.Size(279, 417);
+            this.tpgReceive.TabIndex = 13;
+            this.tpgReceive.Text = "接收报文";
+            this.tpgReceive.UseVisualStyleBackColor = true;
             // 
             // tacRec
             // 
@@ -681,7 +681,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
             // 
             // tpgStatus
             // 
-            this.tpgStatus.Controls.Add(this.tacCustomize);
+            this.tpgStatus.Controls.Add(this.tacStatus);
             this.tpgStatus.Location = new System.Drawing.Point(604, 4);
             this.tpgStatus.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
             this.tpgStatus.Name = "tpgStatus";
@@ -690,22 +690,22 @@ namespace PlcConfigurationTool.DRADEDOR8121
             this.tpgStatus.Text = "设备状态";
             this.tpgStatus.UseVisualStyleBackColor = true;
             // 
-            // tacCustomize
+            // tacStatus
             // 
-            this.tacCustomize.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.tacCustomize.DrawMode = System.Windows.Forms.TabDrawMode.OwnerDrawFixed;
-            this.tacCustomize.HoverColor = System.Drawing.Color.FromArgb(((int)(((byte)(240)))), ((int)(((byte)(250)))), ((int)(((byte)(255)))));
-            this.tacCustomize.ItemSize = new System.Drawing.Size(120, 40);
-            this.tacCustomize.Location = new System.Drawing.Point(0, 0);
-            this.tacCustomize.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
-            this.tacCustomize.Name = "tacCustomize";
-            this.tacCustomize.Padding = new System.Drawing.Point(0, 0);
-            this.tacCustomize.SelectedBackColor = System.Drawing.Color.FromArgb(((int)(((byte)(200)))), ((int)(((byte)(240)))), ((int)(((byte)(255)))));
-            this.tacCustomize.SelectedIndex = 0;
-            this.tacCustomize.Size = new System.Drawing.Size(279, 417);
-            this.tacCustomize.SizeMode = System.Windows.Forms.TabSizeMode.Fixed;
-            this.tacCustomize.TabBorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(220)))), ((int)(((byte)(220)))), ((int)(((byte)(220)))));
-            this.tacCustomize.TabIndex = 0;
+            this.tacStatus.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tacStatus.DrawMode = System.Windows.Forms.TabDrawMode.OwnerDrawFixed;
+            this.tacStatus.HoverColor = System.Drawing.Color.FromArgb(((int)(((byte)(240)))), ((int)(((byte)(250)))), ((int)(((byte)(255)))));
+            this.tacStatus.ItemSize = new System.Drawing.Size(120, 40);
+            this.tacStatus.Location = new System.Drawing.Point(0, 0);
+            this.tacStatus.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
+            this.tacStatus.Name = "tacStatus";
+            this.tacStatus.Padding = new System.Drawing.Point(0, 0);
+            this.tacStatus.SelectedBackColor = System.Drawing.Color.FromArgb(((int)(((byte)(200)))), ((int)(((byte)(240)))), ((int)(((byte)(255)))));
+            this.tacStatus.SelectedIndex = 0;
+            this.tacStatus.Size = new System.Drawing.Size(279, 417);
+            this.tacStatus.SizeMode = System.Windows.Forms.TabSizeMode.Fixed;
+            this.tacStatus.TabBorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(220)))), ((int)(((byte)(220)))), ((int)(((byte)(220)))));
+            this.tacStatus.TabIndex = 0;
             // 
             // DRADEDOR8121Config
             // 
@@ -720,7 +720,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
             this.LTabPanel.ResumeLayout(false);
             this.tpgCanFdSet.ResumeLayout(false);
             this.tpgSend.ResumeLayout(false);
-            this.tpgRecive.ResumeLayout(false);
+            this.tpgReceive.ResumeLayout(false);
             this.tpgStatus.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();

@@ -232,9 +232,9 @@ public static class DgvCellUpdateRuleHandler
 
             Console.WriteLine($"已成功应用规则到第{rowIndex + 1}行");
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            Console.WriteLine($"应用所有规则到DataGridView行时发生异常: {ex2}");
+            Console.WriteLine($"应用所有规则到DataGridView行时发生异常: {ex}");
         }
     }
 
@@ -822,9 +822,9 @@ public static class DgvCellUpdateRuleHandler
 
             Console.WriteLine($"已成功更新 {dgv.Rows.Count - 1} 行的从站号验证规则");
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            Console.WriteLine($"更新所有行验证规则时发生异常: {ex2}");
+            Console.WriteLine($"更新所有行验证规则时发生异常: {ex}");
         }
     }
 }

@@ -23,7 +23,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
         private DataGridView DgvRxFrameData;
         private readonly Dictionary<string, Dictionary<int, ValidationRule>> ValidationRules = new Dictionary<string, Dictionary<int, ValidationRule>>();
         private bool allowCellValueChanged = true; // 是否允许数据更新
-        private int RxSeletcIndex = -1; // 选中的行
+        private int RxSelectIndex = -1; // 选中的行
         /// <summary>
         ///  数据是否验证通过
         /// </summary>
@@ -155,12 +155,12 @@ namespace PlcConfigurationTool.DRADEDOR8121
 
                 if (DgvRxFrame.SelectedRows.Count > 0)
                 {
-                    var selectedRows = DgvRxFrame.SelectedRows[0];
+                    var selectedRow = DgvRxFrame.SelectedRows[0];
                     // RefreshData and detail row edits use this index to find the owning message.
-                    RxSeletcIndex = selectedRows.Index;
+                    RxSelectIndex = selectedRow.Index;
                     allowCellValueChanged = false;
                     // A frame row whose Tag holds no data map list shows no detail rows.
-                    if (selectedRows.Tag is List<CanDataMapConfig> datamapConfigs)
+                    if (selectedRow.Tag is List<CanDataMapConfig> datamapConfigs)
                     {
                         foreach (var data in datamapConfigs)
                         {
@@ -291,14 +291,14 @@ namespace PlcConfigurationTool.DRADEDOR8121
                         if (rxFrame == null) return false;
                         // The edited row is stored in the slot of the selected message, which
                         // relies on the edited row being the selected one.
-                        _recvMsg[RxSeletcIndex] = rxFrame;
+                        _recvMsg[RxSelectIndex] = rxFrame;
                         break;
                     case "DgvRxFrameData":
                         var basicData = ToolHelper.GetBasicDataTypeFromRow(DgvRxFrameData.Rows[RowIndex], false);
                         if (basicData == null) return false;
                         // Detail rows are built in the order of the selected message's Data list,
                         // so RowIndex is also the index into that list.
-                        _recvMsg[RxSeletcIndex].Data[RowIndex] = basicData;
+                        _recvMsg[RxSelectIndex].Data[RowIndex] = basicData;
                         break;
                 }
                 return true;
@@ -323,10 +323,10 @@ namespace PlcConfigurationTool.DRADEDOR8121
             if (e.RowIndex < 0) return;
             if (sender is not DataGridView dataGridView) return;
 
-            DataGridViewColumn columns = dataGridView.Columns[e.ColumnIndex];
+            DataGridViewColumn column = dataGridView.Columns[e.ColumnIndex];
             // Button cells hold no value to validate.
-            if (columns is DataGridViewButtonColumn) return;
-            if (columns is DataGridViewComboBoxColumn)
+            if (column is DataGridViewButtonColumn) return;
+            if (column is DataGridViewComboBoxColumn)
             {
                 // Combo box cells are marked for write-back even without a rule, so a chosen item
                 // is always saved.

@@ -30,7 +30,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
         /// <summary>
         ///  暂时存储选中行
         /// </summary>
-        private Int32 TxSeletcIndex = -1;
+        private Int32 TxSelectIndex = -1;
 
         private Boolean IsVerify = false;
         private List<CanSendMsgConfig> _SendMsg = new List<CanSendMsgConfig>();
@@ -65,7 +65,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
         {
             // The caller's flag is saved and restored rather than set to true, so a call made
             // while updates are already suppressed leaves them suppressed.
-            Boolean InitialtAllowCellChange = allowCellValueChanged;
+            Boolean initialAllowCellChange = allowCellValueChanged;
 
             try
             {
@@ -80,9 +80,9 @@ namespace PlcConfigurationTool.DRADEDOR8121
                 }
                 DgvTxFrame.Rows.Clear();
 
-                foreach (CanSendMsgConfig _AcquisitionSetting in _SendMsg)
+                foreach (CanSendMsgConfig _SendMsgConfig in _SendMsg)
                 {
-                    ToolHelper.AddTxFrameToDgv(DgvTxFrame, _AcquisitionSetting);
+                    ToolHelper.AddTxFrameToDgv(DgvTxFrame, _SendMsgConfig);
                 }
 
                 if (DgvTxFrame.Rows.Count > 0)
@@ -97,7 +97,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
             finally
             {
                 // 始终恢复存储原始状态，保证初始化为false，跳出过程允许数据修改
-                allowCellValueChanged = InitialtAllowCellChange;
+                allowCellValueChanged = initialAllowCellChange;
             }
         }
         private void BuildEvent(DataGridView dgv)
@@ -132,14 +132,14 @@ namespace PlcConfigurationTool.DRADEDOR8121
                 if (DgvTxFrame.SelectedRows.Count > 0)
                 {
                     DataGridViewRow selectedRow = DgvTxFrame.SelectedRows[0];
-                    TxSeletcIndex = selectedRow.Index;
+                    TxSelectIndex = selectedRow.Index;
 
                     // Rule checks are switched off while data rows are filled, so adding rows does
                     // not mark them for write-back.
                     allowCellValueChanged = false;
-                    DataGridViewCell cell = DgvTxFrame.Rows[TxSeletcIndex].Cells["colCANType"];
-                    string selctCanType = cell.Value?.ToString();
-                    EnumModbus.EnumCanType Type = Tools.GetValueFromDescription<EnumModbus.EnumCanType>(PlcConfigurationTool.Helpers.UIHelper.TranslateToChinese(selctCanType));
+                    DataGridViewCell cell = DgvTxFrame.Rows[TxSelectIndex].Cells["colCANType"];
+                    string selectCanType = cell.Value?.ToString();
+                    EnumModbus.EnumCanType Type = Tools.GetValueFromDescription<EnumModbus.EnumCanType>(PlcConfigurationTool.Helpers.UIHelper.TranslateToChinese(selectCanType));
                     // Any CAN type whose enum value is nonzero counts as FD, and the data rows
                     // below are built with that flag.
                     IsFD = Type != EnumModbus.EnumCanType.CAN;
@@ -258,15 +258,15 @@ namespace PlcConfigurationTool.DRADEDOR8121
                 switch (DgvName)
                 {
                     case "DgvTxFrame":
-                        if (ToolHelper.GetTxFrameFromRow(DgvTxFrame.Rows[RowIndex]) is CanSendMsgConfig _AcquisitionSetting)
-                            _SendMsg[TxSeletcIndex] = _AcquisitionSetting;
+                        if (ToolHelper.GetTxFrameFromRow(DgvTxFrame.Rows[RowIndex]) is CanSendMsgConfig _SendMsgConfig)
+                            _SendMsg[TxSelectIndex] = _SendMsgConfig;
                         else return false;
                         break;
                     case "DgvTxFrameData":
                         // A data grid row index is also the index into the selected frame's Data
                         // list.
-                        if (ToolHelper.GetBasicDataTypeFromRow(DgvTxFrameData.Rows[RowIndex], true) is CanDataMapConfig _MonitorSlave)
-                            _SendMsg[TxSeletcIndex].Data[RowIndex] = _MonitorSlave;
+                        if (ToolHelper.GetBasicDataTypeFromRow(DgvTxFrameData.Rows[RowIndex], true) is CanDataMapConfig _DataMap)
+                            _SendMsg[TxSelectIndex].Data[RowIndex] = _DataMap;
                         else return false;
                         break;
                     default:

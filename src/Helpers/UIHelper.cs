@@ -604,11 +604,11 @@ namespace PlcConfigurationTool.Helpers
                 }
 
                 // 特殊处理TabControl的选项卡页
-                if (control is TabControl dockPanelControl)
+                if (control is TabControl tabs)
                 {
-                    foreach (TabPage content in dockPanelControl.TabPages)
+                    foreach (TabPage page in tabs.TabPages)
                     {
-                        TranslateControlToEnglish(content, updateOnlyVisible, includeToolItems);
+                        TranslateControlToEnglish(page, updateOnlyVisible, includeToolItems);
                     }
                 }
             }
@@ -950,8 +950,8 @@ namespace PlcConfigurationTool.Helpers
                 case LeftAlignedTabControl tabControl:
                     SetLeftAlignedTabControlTheme(tabControl);
                     break;
-                case TopAlignedTabControl tabControl2:
-                    SetTopAlignedTabControlTheme(tabControl2);
+                case TopAlignedTabControl tabControl:
+                    SetTopAlignedTabControlTheme(tabControl);
                     break;
             }
         }

@@ -422,8 +422,8 @@ namespace PlcConfigurationTool.ModePlugins
                 int x = tabRect.Right;
                 int y = tabRect.Top;
                 // The line runs from the tab's top edge down to its bottom coordinate.
-                int height = tabRect.Bottom;
-                g.DrawLine(indicatorPen, x, y, x, height);
+                int bottom = tabRect.Bottom;
+                g.DrawLine(indicatorPen, x, y, x, bottom);
             }
         }
 

@@ -38,7 +38,7 @@ namespace PlcConfigurationTool.ModePlugins
         /// <summary>
         /// 选中帧序号
         /// </summary>
-        private int RxSeletcIndex = -1;
+        private int RxSelectIndex = -1;
 
         /// <summary>
         /// 接收帧数据
@@ -87,13 +87,13 @@ namespace PlcConfigurationTool.ModePlugins
             DgvRxFrameData.Rows.Clear();
             if (DgvRxFrame.SelectedRows.Count > 0)
             {
-                DataGridViewRow selecteRow = DgvRxFrame.SelectedRows[0];
+                DataGridViewRow selectedRow = DgvRxFrame.SelectedRows[0];
                 // RefreshData and deletes use this to find which frame in _rxFrames the detail
                 // grid belongs to.
-                RxSeletcIndex = selecteRow.Index;
+                RxSelectIndex = selectedRow.Index;
                 // The Tag holds the frame's own Data list, so rows shown here match that list
                 // index for index.
-                if (selecteRow.Tag is List<BasicDataType> basicDatas)
+                if (selectedRow.Tag is List<BasicDataType> basicDatas)
                 {
                     foreach (BasicDataType data in basicDatas)
                     {
@@ -390,12 +390,12 @@ namespace PlcConfigurationTool.ModePlugins
                 //刷新接收帧表格
                 case "DgvRxFrame":
                     // 接收帧数据更新
-                    _rxFrames[RxSeletcIndex] = GetRxFrameFromRow(DgvRxFrame.Rows[RowIndex]);
+                    _rxFrames[RxSelectIndex] = GetRxFrameFromRow(DgvRxFrame.Rows[RowIndex]);
                     break;
                 //刷新接收帧数据表格
                 case "DgvRxFrameData":
                     // 接收帧数据更新
-                    _rxFrames[RxSeletcIndex].Data[RowIndex] = GetBasicDataTypeFromRow(DgvRxFrameData.Rows[RowIndex]);
+                    _rxFrames[RxSelectIndex].Data[RowIndex] = GetBasicDataTypeFromRow(DgvRxFrameData.Rows[RowIndex]);
                     break;
             }
         }

@@ -25,7 +25,7 @@ namespace PlcConfigurationTool.ModePlugins
         /// <summary>
         /// This stays -1 until a frame row is selected, and RefreshData indexes _txFrames with it.
         /// </summary>
-        private int TxSeletcIndex = -1; // 发送选项卡的索引
+        private int TxSelectIndex = -1; // 发送选项卡的索引
         private List<TxFrame> _txFrames = new List<TxFrame>(); // 发送选项卡发送数据帧配置表
         private bool allowCellValueChanged = true; // 标志位：控制 CellValueChanged 事件是否执行,主要是在dgv更新数据时，不重复触发数据更新事件
         /// <summary>
@@ -102,7 +102,7 @@ namespace PlcConfigurationTool.ModePlugins
                 // The row index equals the frame's position in _txFrames, because both share one
                 // order.
                 // 时刻记录发送报文选项卡中发送数据列表的索引
-                TxSeletcIndex = selectedRow.Index;
+                TxSelectIndex = selectedRow.Index;
 
                 // The Tag holds the frame's Data list set in AddTxFrameToDgv.
                 var DataList = selectedRow.Tag as List<BasicDataType>;
@@ -309,15 +309,15 @@ namespace PlcConfigurationTool.ModePlugins
             switch (DgvName)
             {
                 case "DgvTxFrame":
-                    // The frame is rebuilt from the grid row and written back at TxSeletcIndex.
+                    // The frame is rebuilt from the grid row and written back at TxSelectIndex.
                     // This relies on DgvTxFrame rows and _txFrames sharing one order: adding
                     // appends to both, and deleting removes the same index from both.
-                    _txFrames[TxSeletcIndex] = GetTxFrameFromRow(DgvTxFrame.Rows[RowIndex]);
+                    _txFrames[TxSelectIndex] = GetTxFrameFromRow(DgvTxFrame.Rows[RowIndex]);
                     break;
                 case "DgvTxFrameData":
                     // The lower grid lists the selected frame's Data in list order, so a
                     // DgvTxFrameData row index is also the index into that frame's Data.
-                    _txFrames[TxSeletcIndex].Data[RowIndex] = GetBasicDataTypeFromRow(DgvTxFrameData.Rows[RowIndex]);
+                    _txFrames[TxSelectIndex].Data[RowIndex] = GetBasicDataTypeFromRow(DgvTxFrameData.Rows[RowIndex]);
                     break;
             }
 
