@@ -586,8 +586,7 @@ namespace PlcConfigurationTool.ModePlugins
             else
             {
                 // 其他选项卡文本居中
-                int textLeft = textBounds.Left + (textBounds.Width - textSize.Width) / 2;
-                return textLeft;
+                return textBounds.Left + (textBounds.Width - textSize.Width) / 2;
             }
         }
 
