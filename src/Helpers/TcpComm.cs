@@ -67,14 +67,15 @@ namespace PlcConfigurationTool.Helpers
             await _lock.WaitAsync();
             try
             {
+                TcpClient client = _client;
                 NetworkStream stream = GetStream();
                 await stream.WriteAsync(command, 0, command.Length);
                 byte[] buffer = new byte[1024];
                 Task<int> read = stream.ReadAsync(buffer, 0, buffer.Length);
-                // 超时或断开时关闭连接，避免迟到的应答被下一个请求读到
+                // 超时或断开时关闭连接，避免迟到的应答被下一个请求读到；其间已重新连接（旧连接已关闭）时不关闭新连接
                 if (await Task.WhenAny(read, Task.Delay(Timeout)) != read || await read == 0)
                 {
-                    Stop();
+                    if (_client == client) Stop();
                     throw new IOException("设备无应答");
                 }
                 int count = await read;
