@@ -352,12 +352,13 @@ namespace PlcConfigurationTool.DRADEDOR8121
 
             if (rule != null)
             {
-                // On failure the flag is left unchanged and the error text blocks the write-back
-                // in Grid_CellValidated.
+                // On failure the edit is cancelled, so the refused value stays in the cell until
+                // corrected and is not written back.
                 if (!rule.Validator(e.FormattedValue))
                 {
-                    // 设置错误信息
+                    // 设置错误信息并取消事件
                     currentCell.ErrorText = rule.ErrorMessage;
+                    e.Cancel = true;
                     return;
                 }
                 else

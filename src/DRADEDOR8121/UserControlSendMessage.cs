@@ -306,6 +306,7 @@ namespace PlcConfigurationTool.DRADEDOR8121
                 if (!rule.Validator(e.FormattedValue))
                 {
                     cell.ErrorText = rule.ErrorMessage;
+                    e.Cancel = true;
                 }
                 else
                 {

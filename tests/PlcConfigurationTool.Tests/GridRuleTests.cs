@@ -56,6 +56,32 @@ namespace PlcConfigurationTool.Tests
         }
 
         [Fact]
+        public void RefusedFrameIdIsNotStoredByTheNextEditInTheRow()
+        {
+            using (var form = new Form())
+            {
+                var page = new UserControlSendMessage { SendMsg = new List<CanSendMsgConfig> { new CanSendMsgConfig { CanID = 0x123 } } };
+                form.Controls.Add(page);
+                form.Show();
+                page.SyncSettingsToUI();
+                var dgv = (DataGridView)page.Controls.Find("DgvTxFrame", true)[0];
+                void TypeInto(string column, string text)
+                {
+                    dgv.CurrentCell = dgv.Rows[0].Cells[column];
+                    dgv.BeginEdit(true);
+                    dgv.EditingControl.Text = text;
+                    dgv.EndEdit();
+                }
+
+                TypeInto("colFrameID", "0x3FFFFFFF");
+                dgv.CancelEdit();
+                TypeInto("colCycleTime", "250");
+                Assert.Equal(250, page.SendMsg[0].CycleTimes);
+                Assert.Equal(0x123u, page.SendMsg[0].CanID);
+            }
+        }
+
+        [Fact]
         public void UnitSetsLengthAndOffsetRules()
         {
             var dgv = new DataGridView();
